@@ -3,7 +3,6 @@ using System.Collections;
 using System.Linq;
 using System.Xml.Linq;
 using System.Collections.Generic;
-using Fungus;
 using AssetBundles;
 
 /// <summary>

@@ -4,7 +4,6 @@ using UnityEngine.Events;
 using System;
 using System.IO;
 using AssetBundles;
-using Fungus;
 
 
 /// <summary>
@@ -25,7 +24,7 @@ public class AssetBundleUtil: SingleTon<AssetBundleUtil> {
 	/// </summary>
 	public bool CheckRequiredFiles(){
 		bool downloadFiles = false;
-		var nodeInfos = GetAllAssetInfo(AssetBundles.EBundleTypes.RequiredFiles.ToString());
+		var nodeInfos = GetAllAssetInfo(EBundleTypes.RequiredFiles.ToString());
 		if (nodeInfos.Count > 0) {
 			foreach (var item in nodeInfos) {
 				var url = item.GetLink();
@@ -62,7 +61,7 @@ public class AssetBundleUtil: SingleTon<AssetBundleUtil> {
 	/// Only the first scene listed for the entry is used. finishCallback gets false when none is
 	/// listed.
 	/// </summary>
-	internal void LoadUISceneFromBundle(string bundleName, bool loadScene, bool forceLoad, UnityAction<bool> finishCallback, UnityAction<float> progressCallback) {
+	internal void LoadUISceneFromBundle(string bundleName, bool loadScene, bool forceLoad, UnityAction<bool> finishCallback, UnityAction<float> progressCallback = null) {
 		var scenes = GetScenesInfo(bundleName);
 		if (scenes != null && scenes.Length > 0) {
 			LoadUIScene(scenes[0], loadScene, finishCallback, progressCallback, forceLoad);

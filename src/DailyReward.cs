@@ -7,6 +7,11 @@ using System.Collections.Generic;
 /// </summary>
 public class DailyReward : MonoBehaviour {
 
+	public static class InitType
+	{
+		public const int ON_REWARD = 0;
+	}
+
 	List<IDailyRewardRules> m_Rules = new List<IDailyRewardRules>();
 
 	[SerializeField] List<DRReward> m_Rewards = new List<DRReward>();

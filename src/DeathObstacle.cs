@@ -1,5 +1,4 @@
 using UnityEngine;
-using Privador.SimplePool;
 
 public class DeathObstacle : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using System.Collections;
-using PathologicalGames;
 using UnityEngine;
 
 /// <summary>

@@ -2,6 +2,11 @@ using UnityEngine;
 
 public class OneTimeClickButton : MonoBehaviour
 {
+    public static class ButtonStatus
+    {
+        public const int UNCLICKED = 0;
+    }
+
     public static string PrefixKey = "OTC_";
     public int ID;
     public string Url;

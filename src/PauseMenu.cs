@@ -53,7 +53,7 @@ public class PauseMenu : UIScreen
                 // Without a GameManager this falls through to the multiplayer resume path.
                 if(gamemanagerGO && !gamemanagerGO.IsMultiplayerMode() )
                 {
-                    SingleTon<EventManager>.Instance.TriggerEvent(PrivadorPlugin.EventManager.eGameEvents.GameUnPaused);
+                    SingleTon<EventManager>.Instance.TriggerEvent(EventManager.eGameEvents.GameUnPaused);
                     UIScreenManager.Instance.GoToScreen(UIEnums.UIScreenID.HUD, true);
                 }
                 else

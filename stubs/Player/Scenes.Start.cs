@@ -1,0 +1,74 @@
+// Stand-in for the game's first Unity scene: the managers that live through every scene, and the
+// daily-reward screen that opens first.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Privador;
+using Privador.UI;
+
+public static partial class Scenes
+{
+    static void BuildStart()
+    {
+        GameObject managers = Obj("Managers");
+        Add<DontDestroyOnLoad>(managers);
+        Add<GameManager>(managers);
+        Add<FlyingJattMultiplayer>(managers);
+        Add<GoogleAds>(Obj("GoogleAds", managers));
+        Add<UnityAdsClient>(Obj("UnityAds"));
+        BuildAudio(Obj("AudioManager", managers));
+        GameObject achievements = Obj("AchievementTracker", managers);
+        Add<AchievementTracker>(achievements, "achievementXml", Asset("Achievements"));
+        Add<FlyingJattAchievementHandler>(achievements);
+        Add<GameSettingInitilizer>(Obj("GameSettings", managers),
+            "SettingsUrlLocation", Environment.GetEnvironmentVariable("SETTINGS_URL") ?? string.Empty,
+            "settings", new GameSettings());
+
+        GameObject rewardGo = Obj("DailyReward");
+        rewardGo.tag = "DailyReward";
+        var rewards = new List<DRReward>();
+        int[] amounts = { 50, 100, 150, 200, 300 };
+        for (int day = 1; day <= 5; day++)
+            rewards.Add(new DRReward(DailyReward.InitType.ON_REWARD, amounts[day - 1]) { DayReward = day });
+        DailyReward daily = Add<DailyReward>(rewardGo, "m_Rewards", rewards);
+
+        GameObject canvas = Obj("Canvas");
+        var screen = Screen<DailyRewardScreen>(canvas, UIEnums.UIScreenID.MainMenu, "COLLECT");
+        screen.gameObject.name = "DailyReward";
+        Label(screen.gameObject, "Title", "Daily reward");
+        var slots = new List<GameObject>[3];
+        string[] kinds = { "collected", "today", "to come" };
+        for (int k = 0; k < 3; k++)
+        {
+            slots[k] = new List<GameObject>();
+            for (int day = 1; day <= 5; day++)
+                slots[k].Add(Label(Obj("Day" + day + "_" + k, screen.gameObject, false), "Text", "Day " + day + ": " + kinds[k]).transform.parent.gameObject);
+        }
+        Set(screen, "dailyRewardComp", daily);
+        Set(screen, "m_lblCoinsRewarded", Label(screen.gameObject, "Blossoms", "0"));
+        Set(screen, "m_lstCollected", slots[0]);
+        Set(screen, "m_lstCurrent", slots[1]);
+        Set(screen, "m_lstUncollected", slots[2]);
+        Add<UIScreenManager>(canvas, "screenToStart", UIEnums.UIScreenID.MainMenu);
+    }
+
+    /// <summary>An AudioSource with a blank clip for each sound and each music track the game plays.</summary>
+    static void BuildAudio(GameObject go)
+    {
+        Type soundType = typeof(AudioManager).GetNestedType("GameSound", System.Reflection.BindingFlags.NonPublic);
+        var sounds = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(soundType));
+        var music = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(soundType));
+        foreach (ESounds s in Enum.GetValues(typeof(ESounds)))
+        {
+            AudioSource source = Obj(s.ToString(), go).AddComponent<AudioSource>();
+            source.clip = new AudioClip();
+            object entry = Activator.CreateInstance(soundType, true);
+            Set(entry, "m_eSound", s);
+            Set(entry, "m_eAudioSourceRef", source);
+            (s == ESounds.MENU_BG || s == ESounds.INGAME_BG ? music : sounds).Add(entry);
+        }
+        Add<AudioManager>(go, "m_lstGameSound", sounds, "m_lstGameMusic", music,
+            "m_MaleJumpSoundClip", new AudioClip(), "m_FemaleJumpSoundClip", new AudioClip());
+    }
+}
