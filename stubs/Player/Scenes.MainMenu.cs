@@ -33,6 +33,7 @@ public static partial class Scenes
         credits.m_CreditsTextFile = Asset("Credits");
         credits.m_CreditsDisplay = Label(credits.gameObject, "CreditsText");
         Screen<UIScreen>(canvas, UIEnums.UIScreenID.Upgrade, "Close");
+        BuildLobby(canvas);
 
         BuildDialogs(canvas);
         Add<UIScreenManager>(canvas, "screenToStart", UIEnums.UIScreenID.MainMenu);

@@ -1,4 +1,5 @@
-// Stands in for the Google Play Games sign-in and game server: a local user, scores and achievements kept in a JSON file.
+// Stands in for the Google Play Games sign-in and game server: a local user, scores and achievements kept in a JSON file,
+// the real-time room on loopback (RealTimeClient.cs, RealTimeRoom.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -57,7 +58,11 @@ namespace GooglePlayGames
             get
             {
                 if (instance == null || !instance.loop)
+                {
+                    if (instance != null)
+                        ((RealTimeClient)instance.RealTime).Disconnect(true);
                     instance = new PlayGamesPlatform();
+                }
                 return instance;
             }
         }
@@ -89,6 +94,7 @@ namespace GooglePlayGames
             {
                 user = signedIn;
                 Debug.Log("PlayGames: signed in as " + user.userName);
+                ((RealTimeClient)RealTime).Connect();
                 if (callback != null)
                     callback(true);
             });
@@ -102,6 +108,7 @@ namespace GooglePlayGames
         public void SignOut()
         {
             RealTime.LeaveRoom();
+            ((RealTimeClient)RealTime).Disconnect(false);
             user = null;
             Debug.Log("PlayGames: signed out");
         }

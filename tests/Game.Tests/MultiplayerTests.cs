@@ -1,0 +1,290 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Multiplayer races: the game plays one side, a second game is played by a Peer on the stand-in room.</summary>
+public class MultiplayerTests : GameTest
+{
+    /// <summary>A second game on the room server, speaking its line protocol (see stubs/Plugins/RealTimeRoom.cs).</summary>
+    protected class Peer : IDisposable
+    {
+        readonly TcpClient tcp;
+        readonly StreamWriter writer;
+        readonly BlockingCollection<string[]> lines = new BlockingCollection<string[]>();
+        public string Room = "", Id = "";
+
+        public Peer(string name)
+        {
+            tcp = new TcpClient("127.0.0.1", int.Parse(Environment.GetEnvironmentVariable("PLAYGAMES_PORT")));
+            writer = new StreamWriter(tcp.GetStream(), new UTF8Encoding(false)) { AutoFlush = true };
+            var reader = new StreamReader(tcp.GetStream());
+            new Thread(() =>
+            {
+                try { string l; while ((l = reader.ReadLine()) != null) lines.Add(l.Split('\t')); } catch (IOException) { }
+            }) { IsBackground = true }.Start();
+            Send("HELLO", name);
+            Expect("WELCOME");
+        }
+
+        public void Send(params object[] w) { writer.WriteLine(string.Join("\t", w)); }
+
+        /// <summary>Sends a game packet (type byte, then ints) to one participant or "*".</summary>
+        public void Packet(string to, char kind, params int[] ints)
+        {
+            byte[] data = new[] { (byte)kind }.Concat(ints.SelectMany(BitConverter.GetBytes)).ToArray();
+            Send("SEND", Room, 1, to, Convert.ToBase64String(data));
+        }
+
+        /// <summary>Runs game frames until the server sends a line of that kind; returns it.</summary>
+        public string[] Expect(string kind)
+        {
+            for (int i = 0; i < 300; i++)
+            {
+                string[] w;
+                while (lines.TryTake(out w, 5))
+                {
+                    if (w[0] == "ROOM" && w[1].Length > 0) { Room = w[2]; Id = w[3]; }
+                    if (w[0] == kind) return w;
+                }
+                Host.Frame();
+            }
+            throw new Exception("no " + kind + " from the room server");
+        }
+
+        /// <summary>The data of the next game packet of that kind.</summary>
+        public byte[] ExpectPacket(char kind)
+        {
+            while (true)
+            {
+                byte[] data = Convert.FromBase64String(Expect("MSG")[4]);
+                if (data[0] == kind) return data;
+            }
+        }
+
+        public void Dispose() { tcp.Close(); }
+    }
+
+    public MultiplayerTests()
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        Environment.SetEnvironmentVariable("PLAYGAMES_PORT", ((IPEndPoint)l.LocalEndpoint).Port.ToString());
+        l.Stop();
+        Environment.SetEnvironmentVariable("PLAYER_NAME", "Ann");
+    }
+
+    /// <summary>Runs frames, giving the room's threads real time, until the condition holds.</summary>
+    protected static void Until(Func<bool> ok)
+    {
+        for (int i = 0; i < 500 && !ok(); i++)
+        {
+            Thread.Sleep(2);
+            Host.Frame();
+        }
+        Assert.True(ok());
+    }
+
+    protected void Shows(string text)
+    {
+        Until(() => Look().Contains(text));
+    }
+
+    static FlyingJattMultiplayer Game { get { return FlyingJattMultiplayer.GetInstance; } }
+
+    /// <summary>Signs in, opens the lobby, picks the race kind and creates a quick match.</summary>
+    protected void QuickMatch(string kind)
+    {
+        Start();
+        Do("click COLLECT");
+        Do("click Multiplayer");
+        Do("toggle " + kind);
+        Do("click CreateMatch");
+    }
+
+    /// <summary>A 1 on 1 room of the game and Bob, connected, with Bob's character (2) sent to the host.</summary>
+    protected Peer Room1on1()
+    {
+        QuickMatch("1 on 1");
+        Assert.Contains("\"Waiting for players to connect...\"", Look());
+        var bob = new Peer("Bob");
+        bob.Send("QUICK", 1, (int)EMultiplayerGameMode.Mode_1V1_LevelEnd, 1, 1);
+        string[] connected = bob.Expect("CONNECTED");
+        Assert.Equal(new[] { "p1_Ann", "Ann", "p2_Bob", "Bob" }, connected.Skip(2));
+        Until(() => Game.networkPlayerData.Count == 2);
+        return bob;
+    }
+
+    [Fact]
+    public void QuickOneOnOneExchangesCharactersAndLevelThenLoadsTheRace()
+    {
+        using (Peer bob = Room1on1())
+        {
+            bob.Packet("p1_Ann", 'B', 2);
+            byte[] level = bob.ExpectPacket('A');
+            Assert.Equal(1, BitConverter.ToInt32(level, 1));
+            Assert.Equal((int)EMultiplayerGameMode.Mode_1V1_LevelEnd, BitConverter.ToInt32(level, 5));
+            Assert.Equal(2, BitConverter.ToInt32(level, 13));
+            Assert.Equal(1 + 8 + 8 + 4 * GameConst.Settings.LevelEndBasedLevelCount, level.Length);
+            Until(() => Application.loadedLevelName == "Multiplayer");
+        }
+    }
+
+    [Fact]
+    public void AbortOnTheWaitingPageLeavesTheRoom()
+    {
+        QuickMatch("1 on 1");
+        using (var bob = new Peer("Bob"))
+        {
+            Do("click Ok");
+            Assert.DoesNotContain("Waiting for players", Look());
+            Thread.Sleep(100);
+            bob.Send("QUICK", 1, (int)EMultiplayerGameMode.Mode_1V1_LevelEnd, 1, 1);
+            Assert.Equal("1", bob.Expect("ROOM")[4]);
+            Assert.Equal("p1_Bob", bob.Id);
+        }
+    }
+
+    [Fact]
+    public void InvitationIsShownAndAcceptedOrDeclined()
+    {
+        Start();
+        Do("click COLLECT");
+        Do("click Multiplayer");
+        Do("toggle 1 on 1");
+        using (var bob = new Peer("Bob"))
+        {
+            bob.Send("INVITE", 1, (int)EMultiplayerGameMode.Mode_1V1_LevelEnd, 1, 1);
+            bob.Expect("ROOM");
+            Shows("\"You recieved game joining invitation from Bob\"");
+            Do("click No");
+            Assert.Equal("Ann", bob.Expect("DECLINED")[2]);
+
+            bob.Send("INVITE", 2, (int)EMultiplayerGameMode.Mode_1V1_LevelEnd, 1, 1);
+            bob.Expect("ROOM");
+            Shows("\"You recieved game joining invitation from Bob\"");
+            Do("click Yes");
+            Assert.Contains("\"Waiting for players to connect...\"", Look());
+            Assert.Equal(new[] { "p1_Bob", "Bob", "p2_Ann", "Ann" }, bob.Expect("CONNECTED").Skip(2));
+            byte[] character = bob.ExpectPacket('B');
+            Assert.Equal(5, character.Length);
+        }
+    }
+
+    [Fact]
+    public void InvitingShowsTheRejection()
+    {
+        Start();
+        Do("click COLLECT");
+        Do("click Multiplayer");
+        using (var bob = new Peer("Bob"))
+        {
+            Do("click CreateGameWithInvitation");
+            string[] invite = bob.Expect("INVITE");
+            Assert.Equal("Ann", invite[3]);
+            bob.Send("DECLINE", invite[1]);
+            Shows("\"You invitation of game joining got rejected by Bob\"");
+        }
+    }
+
+    [Fact]
+    public void AcceptInvitationsJoinsAWaitingInvitation()
+    {
+        Start();
+        Do("click COLLECT");
+        Do("click Multiplayer");
+        using (var bob = new Peer("Bob"))
+        {
+            bob.Send("INVITE", 1, (int)EMultiplayerGameMode.Mode_Knockout, 1, 3);
+            bob.Expect("ROOM");
+            Shows("invitation from Bob");
+            Do("click AcceptInvitations");
+            Assert.Equal(new[] { "p1_Bob", "Bob", "p2_Ann", "Ann" }, bob.Expect("CONNECTED").Skip(2));
+        }
+    }
+
+    [Fact]
+    public void OtherPlayerLeavingBeforeTheRaceShowsTheAbort()
+    {
+        using (Peer bob = Room1on1())
+        {
+            bob.Send("LEAVE");
+            Shows("\"Game Aborted by the other player.\"");
+        }
+    }
+
+    static byte[] Packet(char kind, params int[] ints)
+    {
+        return new[] { (byte)kind }.Concat(ints.SelectMany(BitConverter.GetBytes)).ToArray();
+    }
+
+    [Fact]
+    public void PacketsAreParsedAndBadOnesRejected()
+    {
+        using (Peer bob = Room1on1())
+        {
+            var bobData = Game.networkPlayerData["p2_Bob"];
+            Game.OnRealTimeMessageRecievedEvent("p2_Bob", "Bob", Packet('B', 3));
+            Assert.Equal(3, bobData.selectedCharacter);
+            Game.OnRealTimeMessageRecievedEvent("p2_Bob", "Bob", Packet('B', -1));
+            Game.OnRealTimeMessageRecievedEvent("p2_Bob", "Bob", new byte[] { (byte)'B', 1 });
+            Game.OnRealTimeMessageRecievedEvent("p9_Eve", "Eve", Packet('B', 4));
+            Assert.Equal(3, bobData.selectedCharacter);
+
+            Game.OnRealTimeMessageRecievedEvent("p2_Bob", "Bob", Packet('C'));
+            Assert.Equal(EPlayerGameState.READY, bobData.playerState);
+
+            byte[] position = Packet('D', 0, 0, 0, 7);
+            BitConverter.GetBytes(12.5f).CopyTo(position, 1);
+            Game.OnRealTimeMessageRecievedEvent("p2_Bob", "Bob", position);
+            Assert.Equal(12.5f, bobData.playerPosition.x);
+            Assert.Equal(7, bobData.animationId);
+            Game.OnRealTimeMessageRecievedEvent("p2_Bob", "Bob", position.Take(13).ToArray());
+            Assert.Equal(7, bobData.animationId);
+
+            Game.OnRealTimeMessageRecievedEvent("p2_Bob", "Bob", Packet('E', 2));
+            Assert.Equal(EPlayerGameState.READY, bobData.playerState);
+
+            GameVars.LevelNo = 7;
+            Game.OnRealTimeMessageRecievedEvent("p2_Bob", "Bob", Packet('A', 1, 9, 1, 1, 0));
+            Game.OnRealTimeMessageRecievedEvent("p2_Bob", "Bob", Packet('A', 1, 1, 1, 1, -2));
+            Game.OnRealTimeMessageRecievedEvent("p2_Bob", "Bob", Packet('A', 1, 1, 1));
+            Game.OnRealTimeMessageRecievedEvent("p2_Bob", "Bob", new byte[0]);
+            Assert.Equal(7, GameVars.LevelNo);
+            Assert.Equal(EMultiplayerGameMode.Mode_1V1_LevelEnd, Game.CurrentGameMode);
+            Game.OnRealTimeMessageRecievedEvent("p2_Bob", "Bob", Packet('A', 1, (int)EMultiplayerGameMode.Mode_Knockout, 4, 5, 0, 1, 0));
+            Assert.Equal(EMultiplayerGameMode.Mode_Knockout, Game.CurrentGameMode);
+            Assert.Equal(5, bobData.selectedCharacter);
+            Assert.Equal(new[] { 0, 1, 0 }, Game.GetLevelToGenerateInfo);
+        }
+    }
+
+    [Fact]
+    public void StandingsRankByDistanceAndRewardsHalveByRank()
+    {
+        using (Peer bob = Room1on1())
+        {
+            Game.networkPlayerData.Add("p3_Cy", new NetworkPlayerData { playerName = "Cy" });
+            Game.networkPlayerData.Add("p4_Di", new NetworkPlayerData { playerName = "Di" });
+            float[] x = { 30, 50, 10, 20 };
+            int i = 0;
+            foreach (NetworkPlayerData p in Game.networkPlayerData.Values)
+                p.playerPosition = new Vector3(x[i++], 0, 0);
+            Game.networkPlayerData["p4_Di"].playerState = EPlayerGameState.DROPPED;
+            FlyingJattMultiplayer.IsRaceStarted = true;
+            Do("wait 1.2");
+            Assert.Equal("Players Rank\n1. Bob\n2. Ann\n3. Di Disconnected\n4. Cy\n", Game.PlayerStandings);
+            Game.OnRaceFinished();
+            int w = GameConst.Settings.MultiplayerGameWinReward;
+            Assert.Equal(new[] { w / 2, w, 0, w / 4 }, Game.networkPlayerData.Values.Select(p => p.reward));
+            Assert.Equal("You Lost !", Game.GameWonLostMessage);
+            Assert.Equal(w / 2, Game.MyReward);
+        }
+    }
+}
