@@ -80,6 +80,9 @@ public static class Program
         var sb = new StringBuilder();
         foreach (GameObject root in Host.Roots)
             Walk(root.transform, sb, false);
+        foreach (GameObject root in Host.Roots)
+            foreach (AudioSource a in root.GetComponentsInChildren<AudioSource>())
+                if (a.isPlaying) sb.AppendLine("[Audio] " + a.name + " playing" + (a.mute ? ", muted" : ""));
         return sb.ToString();
     }
 

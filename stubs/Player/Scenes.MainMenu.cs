@@ -23,9 +23,15 @@ public static partial class Scenes
         BuildStore(canvas);
 
         var settings = Screen<Settings>(canvas, UIEnums.UIScreenID.Settings, "Help", "Credits", "Close");
-        Set(settings, "musicToggle", Obj("Music", settings.gameObject).AddComponent<Toggle>());
-        Set(settings, "soundToggle", Obj("Sound", settings.gameObject).AddComponent<Toggle>());
-        Obj("Volume", settings.gameObject).AddComponent<Slider>().value = 1f;
+        Toggle music = Obj("Music", settings.gameObject).AddComponent<Toggle>(), sound = Obj("Sound", settings.gameObject).AddComponent<Toggle>();
+        Slider volume = Obj("Volume", settings.gameObject).AddComponent<Slider>();
+        music.isOn = sound.isOn = true;
+        volume.value = 1f;
+        Set(settings, "musicToggle", music);
+        Set(settings, "soundToggle", sound);
+        music.onValueChanged.AddListener(on => settings.ToggleMusic());
+        sound.onValueChanged.AddListener(on => settings.ToggleSound());
+        volume.onValueChanged.AddListener(v => settings.MusicSlider(volume));
 
         Screen<HelpScreen>(canvas, UIEnums.UIScreenID.Help, "Close");
         Label(canvas.transform.FindChild("Help").gameObject, "HowTo", "Swipe up to jump, swipe down to slide, hold to fly.");

@@ -15,12 +15,13 @@ namespace JsonFx.Json
     {
         internal static readonly JsonSerializerOptions Options = new JsonSerializerOptions { IncludeFields = true };
 
-        /// <summary>Empty text gives default(T); invalid JSON throws.</summary>
+        /// <summary>Empty or invalid text gives default(T).</summary>
         public static T Deserialize<T>(string value)
         {
             if (string.IsNullOrWhiteSpace(value))
                 return default(T);
-            return JsonSerializer.Deserialize<T>(value, Options);
+            try { return JsonSerializer.Deserialize<T>(value, Options); }
+            catch (JsonException) { return default(T); }
         }
     }
 }

@@ -17,7 +17,7 @@ namespace Ucss
             static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
             /// <summary>Starts the request and returns its transaction id; one callback follows in a later frame
-            /// (the next one for a file:// URL or a bad URL).</summary>
+            /// (the next one for a file:// URL, a bad URL or a quick answer).</summary>
             public static string GetString(string url, StringTransactionCallback onComplete, ErrorTransactionCallback onError)
             {
                 string id = Guid.NewGuid().ToString("N");
@@ -33,7 +33,8 @@ namespace Ucss
                 }
                 PluginLoop.Until(() =>
                 {
-                    if (!task.IsCompleted)
+                    // A pending request holds each frame up to a frame's time, so frames keep the real pace meanwhile.
+                    if (!Task.WhenAny(task).Wait(TimeSpan.FromSeconds(UnityEngine.Host.FrameTime)))
                         return false;
                     if (task.IsCompletedSuccessfully)
                     {

@@ -17,6 +17,7 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Dir, "PlayerPrefs.json"));
         Environment.SetEnvironmentVariable("PLAYGAMES_FILE", Path.Combine(Dir, "PlayGames.json"));
         Environment.SetEnvironmentVariable("UNITY_CACHE_DIR", Path.Combine(Dir, "Cache"));
+        Environment.SetEnvironmentVariable("SETTINGS_URL", null);
         Host.Reset();
     }
 
