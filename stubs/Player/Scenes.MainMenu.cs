@@ -26,6 +26,7 @@ public static partial class Scenes
         Set(settings, "musicToggle", Obj("Music", settings.gameObject).AddComponent<Toggle>());
         Set(settings, "soundToggle", Obj("Sound", settings.gameObject).AddComponent<Toggle>());
         Obj("Volume", settings.gameObject).AddComponent<Slider>().value = 1f;
+        BuildCrossPromotion(settings.gameObject);
 
         Screen<HelpScreen>(canvas, UIEnums.UIScreenID.Help, "Close");
         Label(canvas.transform.FindChild("Help").gameObject, "HowTo", "Swipe up to jump, swipe down to slide, hold to fly.");
@@ -36,22 +37,6 @@ public static partial class Scenes
 
         BuildDialogs(canvas);
         Add<UIScreenManager>(canvas, "screenToStart", UIEnums.UIScreenID.MainMenu);
-    }
-
-    static void BuildStore(GameObject canvas)
-    {
-        var store = Screen<StoreScreen>(canvas, UIEnums.UIScreenID.Store, "Close");
-        GameObject layout = Obj("Packs", store.gameObject);
-        var panels = new GameObject[5];
-        for (int i = 0; i < 5; i++)
-        {
-            panels[i] = Obj("Pack" + (i + 1), layout);
-            Button b = Btn(panels[i], "btn" + (i + 1), "");
-            Add<IAPButtonInfo>(b.gameObject);
-        }
-        Set(store, "m_PanelIAP", panels);
-        Set(store, "m_ErrorMessage", Label(store.gameObject, "Error", "Store not available").gameObject);
-        Set(store, "coinsLabel", Label(store.gameObject, "Blossoms"));
     }
 
     /// <summary>The popup panel and the confirmation and information dialogs a menu scene holds.</summary>

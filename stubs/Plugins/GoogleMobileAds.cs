@@ -72,17 +72,18 @@ namespace GoogleMobileAds.Api
     public class InterstitialAd
     {
         bool loaded;
+        readonly string unit;
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdClosed;
 
-        public InterstitialAd(string adUnitId) { }
+        public InterstitialAd(string adUnitId) { unit = adUnitId; }
 
         public void LoadAd(AdRequest request)
         {
-            Debug.Log("Ads: interstitial requested");
+            Debug.Log("Ads: interstitial requested (" + unit + ")");
             loaded = true;
             if (OnAdLoaded != null)
                 OnAdLoaded(this, EventArgs.Empty);
@@ -92,7 +93,7 @@ namespace GoogleMobileAds.Api
 
         public void Show()
         {
-            Debug.Log("Ads: interstitial shown");
+            Debug.Log("Ads: interstitial shown (" + unit + ")");
             loaded = false;
             if (OnAdOpening != null)
                 OnAdOpening(this, EventArgs.Empty);
