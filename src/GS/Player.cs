@@ -142,6 +142,8 @@ namespace GS {
 			}
 			
 			_XRayMat = Resources.Load("XRay") as Material;
+			// The shadow Update keeps on the ground; nothing else sets this private field.
+			_blobShadow = transform.FindChild("BlobShadow");
 
 			// Counts come from saved values, so they persist between sessions.
 			InitializePowerUpCounts();

@@ -3,9 +3,12 @@ using UnityEngine;
 
 public class Reporter : MonoBehaviour
 {
-    /// <summary>Draws the log overlay; there is no drawing here.</summary>
+    internal int draws;
+
+    /// <summary>Draws the log overlay; there is no drawing here, only a count of the calls.</summary>
     public void OnGUIDraw()
     {
+        draws++;
     }
 }
 

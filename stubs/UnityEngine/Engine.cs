@@ -282,6 +282,7 @@ namespace UnityEngine
                 RunInvokes();
                 RunStarts();
                 CallLive("LateUpdate");
+                CallLive("OnGUI");
                 Resume(2);
                 while (pendingDestroy.Count > 0)
                 {

@@ -25,6 +25,7 @@ namespace UnityEngine
             Input.Reset();
             Physics.Reset();
             Random.Reset();
+            Resources.assets.Clear();
             PlayerPrefs.Load();
             Application.loadedLevelName = "";
             QuitRequested = false;
@@ -87,6 +88,9 @@ namespace UnityEngine
             Engine.Refresh(go);
             return go;
         }
+
+        // Puts an asset (a prefab made with Prefab) in the game's Resources under that path, for Resources.Load.
+        public static void Resource(string path, Object asset) { Resources.assets[path] = asset; }
 
         // Sends OnApplicationPause(paused) and OnApplicationFocus(!paused), as when the app leaves or returns to the foreground.
         public static void Pause(bool paused) { Engine.Pause(paused); }
