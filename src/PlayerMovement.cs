@@ -381,6 +381,7 @@ public class PlayerMovement : MonoBehaviour
         if (currentFlyTime > 0 && !invincible)
         {
             ChangeState(PLAYERSTATE.FlyStart);
+            SingleTon<EventManager>.Instance.TriggerEvent(EventManager.eGameEvents.InputTapHoldStart);
         }
     }
 

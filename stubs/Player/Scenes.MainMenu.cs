@@ -19,7 +19,9 @@ public static partial class Scenes
         Set(menu, "m_RotationObject", Obj("Carousel"));
         Set(menu, "m_chars", new List<GameObject>());
 
-        Screen<LevelSelection>(canvas, UIEnums.UIScreenID.LevelSelection, "Start", "Level_1");
+        Screen<LevelSelection>(canvas, UIEnums.UIScreenID.LevelSelection, "Start", "Level_1").m_iMissionIndex = 1;
+        BuildLoading(canvas);
+        BuildLevelHandler();
         BuildStore(canvas);
 
         var settings = Screen<Settings>(canvas, UIEnums.UIScreenID.Settings, "Help", "Credits", "Close");

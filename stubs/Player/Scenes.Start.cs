@@ -13,7 +13,8 @@ public static partial class Scenes
     {
         GameObject managers = Obj("Managers");
         Add<DontDestroyOnLoad>(managers);
-        Add<GameManager>(managers);
+        Add<EventManager>(managers);
+        BuildGameManager(managers);
         Add<FlyingJattMultiplayer>(managers);
         Add<GoogleAds>(Obj("GoogleAds", managers));
         Add<UnityAdsClient>(Obj("UnityAds"));
@@ -51,6 +52,19 @@ public static partial class Scenes
         Set(screen, "m_lstCurrent", slots[1]);
         Set(screen, "m_lstUncollected", slots[2]);
         Add<UIScreenManager>(canvas, "screenToStart", UIEnums.UIScreenID.MainMenu);
+    }
+
+    /// <summary>The GameManager with the countdown item, one placeholder character and the XP table.</summary>
+    static void BuildGameManager(GameObject managers)
+    {
+        GameObject countdownItem = Host.Prefab(Obj("CountdownItem"));
+        Label(countdownItem, "Text");
+        GameObject character = Host.Prefab(Obj("Character0"));
+        Add<AnimationController>(character, "animationControllerRef", character.AddComponent<Animator>());
+        var characters = ScriptableObject.CreateInstance<LevelDataScriptableObject>();
+        characters.AddGOC("Character0", new List<GameObject> { character });
+        Add<GameManager>(managers, "GameStartPrefabReff", countdownItem, "m_CharactersList", characters,
+            "XpData", ScriptableObject.CreateInstance<ExperiencePointsScriptableObject>());
     }
 
     /// <summary>An AudioSource with a blank clip for each sound and each music track the game plays.</summary>
