@@ -57,6 +57,9 @@ namespace UnityEngine
 
         internal static void Reset()
         {
+            // As when the player quits: live components are disabled first (static event handlers go with them).
+            foreach (GameObject go in objects.ToArray()) foreach (Component c in go.comps.ToArray())
+                if (c.live && !c.destroyed) { c.live = false; Send(c, "OnDisable", false, null); }
             foreach (GameObject go in objects) foreach (Component c in go.comps) c.destroyed = true;
             foreach (GameObject go in objects) go.destroyed = true;
             objects.Clear(); components.Clear(); deferred.Clear(); pendingDestroy.Clear(); invokes.Clear();

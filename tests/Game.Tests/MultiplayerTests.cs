@@ -136,6 +136,53 @@ public class MultiplayerTests : GameTest
         }
     }
 
+    /// <summary>Bob waits in a 1 on 1 room, the game joins it, Bob (the host) sends the level of flat tiles and starts the race.</summary>
+    protected Peer RaceHostedByBob()
+    {
+        Start();
+        Do("click COLLECT");
+        Do("click Multiplayer");
+        Do("toggle 1 on 1");
+        var bob = new Peer("Bob");
+        bob.Send("QUICK", 1, (int)EMultiplayerGameMode.Mode_1V1_LevelEnd, 1, 1);
+        bob.Expect("ROOM");
+        Do("click CreateMatch");
+        Assert.Equal(new[] { "p1_Bob", "Bob", "p2_Ann", "Ann" }, bob.Expect("CONNECTED").Skip(2));
+        bob.ExpectPacket('B');
+        bob.Packet("*", 'A', 1, (int)EMultiplayerGameMode.Mode_1V1_LevelEnd, 2, 0, 0, 0, 0, 0, 0);
+        Until(() => Look().Contains("[Ready]"));
+        bob.Packet("*", 'C');
+        Do("click Ready");
+        bob.ExpectPacket('C');
+        bob.Packet("*", 'F');
+        Until(() => FlyingJattMultiplayer.IsRaceStarted);
+        return bob;
+    }
+
+    [Fact]
+    public void QuickOneOnOneRaceIsWonAtTheLevelEndAndPaysTheReward()
+    {
+        using (Peer bob = RaceHostedByBob())
+        {
+            GameObject me = GameObject.Find("MyRunner"), other = GameObject.Find("NetworkPlayer1");
+            Assert.Equal("Bob", other.GetComponentInChildren<UnityEngine.UI.Text>().text);
+            bob.Packet("*", 'D', 0, 0, 0, 1);
+            bob.ExpectPacket('D');
+            Do("wait 20");
+            Until(() => Look().Contains("[MultiplayerScore]"));
+            Assert.True(me.transform.position.x > 100);
+            Assert.Equal(0, BitConverter.ToInt32(bob.ExpectPacket('E'), 1));
+            string look = Look();
+            Assert.Contains("\"You Won !\"", look);
+            Assert.Contains("\"Players Rank / 1. Ann / 2. Bob / \"", look);
+            Assert.Contains("\"Your Reward : 200\"", look);
+            int picked = me.GetComponent<PlayerMovement>().CollectedCoins;
+            Do("click Back");
+            Assert.Equal("MainMenu", Application.loadedLevelName);
+            Assert.Contains("\"Blossom: " + (50 + 200 + picked) + "\"", Look());
+        }
+    }
+
     [Fact]
     public void AbortOnTheWaitingPageLeavesTheRoom()
     {
