@@ -184,6 +184,58 @@ public class MultiplayerTests : GameTest
     }
 
     [Fact]
+    public void QuittingMidRaceEndsTheRaceForTheOther()
+    {
+        using (Peer bob = RaceHostedByBob())
+        {
+            bob.Packet("*", 'D', 0, 0, 0, 1);
+            Do("wait 2");
+            bob.Dispose();
+            Until(() => Look().Contains("[MultiplayerScore]"));
+            Assert.Contains("\"You Won !\"", Look());
+            Assert.Equal(EPlayerGameState.DROPPED, Game.networkPlayerData["p1_Bob"].playerState);
+        }
+    }
+
+    [Fact]
+    public void KnockoutKnocksTheLastOutEachPeriodUntilOneIsLeft()
+    {
+        Start();
+        GameConst.Settings.MultiplayerTime_Knockout = 3;
+        Do("click COLLECT");
+        Do("click Multiplayer");
+        using (var bob = new Peer("Bob"))
+        using (var cy = new Peer("Cy"))
+        {
+            int knockout = (int)EMultiplayerGameMode.Mode_Knockout;
+            bob.Send("QUICK", 1, knockout, 2, 3);
+            bob.Expect("ROOM");
+            cy.Send("QUICK", 1, knockout, 1, 3);
+            cy.Expect("ROOM");
+            Do("click CreateMatch");
+            bob.Expect("CONNECTED");
+            bob.Packet("*", 'A', 1, knockout, 0, 0, 0, 0, 0, 0, 0, 0);
+            Until(() => Look().Contains("[Ready]"));
+            Do("click Ready");
+            bob.Packet("*", 'F');
+            Until(() => FlyingJattMultiplayer.IsRaceStarted);
+            byte[] far = Packet('D', 0, 0, 0, 1);
+            BitConverter.GetBytes(500f).CopyTo(far, 1);
+            cy.Send("SEND", cy.Room, 1, "*", Convert.ToBase64String(far));
+            BitConverter.GetBytes(400f).CopyTo(far, 1);
+            bob.Send("SEND", bob.Room, 1, "*", Convert.ToBase64String(far));
+            Shows("\"You are knocked out! Watching the others.\"");
+            Assert.Equal(EPlayerGameState.KNOCKOUT, Game.networkPlayerData["p3_Ann"].playerState);
+            Assert.Equal(GameObject.Find("NetworkPlayer2"), Camera.main.GetComponent<PlayerCameraFollow>().target);
+            Until(() => Look().Contains("[MultiplayerScore]"));
+            Assert.Equal(EPlayerGameState.KNOCKOUT, Game.networkPlayerData["p1_Bob"].playerState);
+            Assert.Contains("\"You Lost !\"", Look());
+            Assert.Contains("\"Players Rank / 1. Cy / 2. Bob / 3. Ann KnockedOut / \"", Look());
+        }
+        GameConst.Settings.MultiplayerTime_Knockout = 50;
+    }
+
+    [Fact]
     public void AbortOnTheWaitingPageLeavesTheRoom()
     {
         QuickMatch("1 on 1");
