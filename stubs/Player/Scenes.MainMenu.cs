@@ -19,7 +19,7 @@ public static partial class Scenes
         Set(menu, "m_RotationObject", Obj("Carousel"));
         Set(menu, "m_chars", new List<GameObject>());
 
-        Screen<LevelSelection>(canvas, UIEnums.UIScreenID.LevelSelection, "Start", "Level_1");
+        BuildLevelSelect(canvas);
         BuildStore(canvas);
 
         var settings = Screen<Settings>(canvas, UIEnums.UIScreenID.Settings, "Help", "Credits", "Close");

@@ -21,6 +21,12 @@ public static partial class Scenes
         GameObject achievements = Obj("AchievementTracker", managers);
         Add<AchievementTracker>(achievements, "achievementXml", Asset("Achievements"));
         Add<FlyingJattAchievementHandler>(achievements);
+        // The level catalogue: CATALOGUE_URL is the remote catalogue's URL; the bundles' links are relative to its folder.
+        string catalogue = Environment.GetEnvironmentVariable("CATALOGUE_URL") ?? string.Empty;
+        int cut = catalogue.LastIndexOf('/') + 1;
+        Add<AbUrlDataManager>(Obj("AbUrlDataManager", managers), "baseFilePath", catalogue.Substring(0, cut), "fileName", catalogue.Substring(cut));
+        Add<AssetBundleUtil>(Obj("AssetBundleUtil", managers));
+        Add<CachingLoad>(Obj("CachingLoad", managers));
         Add<GameSettingInitilizer>(Obj("GameSettings", managers),
             "SettingsUrlLocation", Environment.GetEnvironmentVariable("SETTINGS_URL") ?? string.Empty,
             "settings", new GameSettings());

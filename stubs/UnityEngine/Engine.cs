@@ -60,7 +60,7 @@ namespace UnityEngine
             foreach (GameObject go in objects) foreach (Component c in go.comps) c.destroyed = true;
             foreach (GameObject go in objects) go.destroyed = true;
             objects.Clear(); components.Clear(); deferred.Clear(); pendingDestroy.Clear(); invokes.Clear();
-            scenes.Clear(); routines.Clear(); startQueue.Clear();
+            scenes.Clear(); routines.Clear(); startQueue.Clear(); AssetBundle.loaded.Clear(); bundleScenesLike = null;
             building = frame = 0; pendingLevel = -1; inFrame = loading = false;
         }
 
@@ -297,6 +297,16 @@ namespace UnityEngine
         }
 
         internal static int SceneIndex(string name) { return scenes.FindIndex(s => s.name == name); }
+
+        // The scene a loaded bundle lists, added to the build list; built like the host's chosen scene, or empty without one.
+        internal static string bundleScenesLike;
+
+        internal static int BundleScene(string name)
+        {
+            int like = bundleScenesLike == null ? -1 : SceneIndex(bundleScenesLike);
+            scenes.Add((name, like < 0 ? () => { } : scenes[like].build));
+            return scenes.Count - 1;
+        }
 
         internal static void RequestLoad(int index)
         {

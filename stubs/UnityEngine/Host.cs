@@ -33,6 +33,9 @@ namespace UnityEngine
         // Scenes get build indices in registration order; the builder's new objects awake after it returns.
         public static void RegisterScene(string name, Action build) { Engine.scenes.Add((name, build)); }
 
+        // The scenes that loaded asset bundles list are built by the builder registered under this name.
+        public static void RegisterBundleScenes(string builtLike) { Engine.bundleScenesLike = builtLike; }
+
         public static void LoadFirstScene()
         {
             Application.LoadLevel(0);

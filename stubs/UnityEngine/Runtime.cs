@@ -39,6 +39,7 @@ namespace UnityEngine
         public static void LoadLevel(string name)
         {
             int index = Engine.SceneIndex(name);
+            if (index < 0 && AssetBundle.ListsScene(name)) index = Engine.BundleScene(name);
             if (index < 0) Debug.LogError("Level '" + name + "' couldn't be loaded because it has not been added to the build settings.");
             else Engine.RequestLoad(index);
         }

@@ -15,6 +15,7 @@ namespace UnityEngine
         static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
         readonly Task<(byte[], string)> task;
         AssetBundle bundle;
+        volatile float received;
 
         /// <summary>http(s) loads on a background task; file:// URLs and plain paths are read at once.</summary>
         public WWW(string url) : this(url, null)
@@ -28,7 +29,14 @@ namespace UnityEngine
             else if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
                 task = Task.Run(() => Download(url, cacheFile));
             else
+            {
                 task = Task.FromResult(ReadFile(url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? new Uri(url).LocalPath : url));
+                if (cacheFile != null && task.Result.Item1 != null)
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(cacheFile));
+                    File.WriteAllBytes(cacheFile, task.Result.Item1);
+                }
+            }
         }
 
         /// <summary>Reads the cached copy of url at this version, or downloads it and keeps a copy.</summary>
@@ -45,7 +53,8 @@ namespace UnityEngine
         }
 
         public bool isDone { get { return task.IsCompleted; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
+        /// <summary>The share of the download received so far (when the server sends its length), 1 when done.</summary>
+        public float progress { get { return isDone ? 1f : received; } }
         public string error { get { return isDone ? task.Result.Item2 : null; } }
         public int bytesDownloaded { get { return Bytes == null ? 0 : Bytes.Length; } }
         public string text { get { return Bytes == null ? "" : Decode(Bytes); } }
@@ -86,15 +95,27 @@ namespace UnityEngine
             }
         }
 
-        static async Task<(byte[], string)> Download(string url, string cacheFile)
+        async Task<(byte[], string)> Download(string url, string cacheFile)
         {
             try
             {
-                using (HttpResponseMessage response = await http.GetAsync(url))
+                using (HttpResponseMessage response = await http.GetAsync(url, HttpCompletionOption.ResponseHeadersRead))
                 {
                     if (!response.IsSuccessStatusCode)
                         return (null, (int)response.StatusCode + " " + response.ReasonPhrase);
-                    byte[] data = await response.Content.ReadAsByteArrayAsync();
+                    long length = response.Content.Headers.ContentLength ?? 0;
+                    MemoryStream got = new MemoryStream();
+                    using (Stream body = await response.Content.ReadAsStreamAsync())
+                    {
+                        byte[] buffer = new byte[8192];
+                        int n;
+                        while ((n = await body.ReadAsync(buffer, 0, buffer.Length)) > 0)
+                        {
+                            got.Write(buffer, 0, n);
+                            if (length > 0) received = Math.Min(1f, (float)got.Length / length);
+                        }
+                    }
+                    byte[] data = got.ToArray();
                     if (cacheFile != null)
                     {
                         Directory.CreateDirectory(Path.GetDirectoryName(cacheFile));
@@ -115,6 +136,13 @@ namespace UnityEngine
         readonly Dictionary<string, byte[]> entries = new Dictionary<string, byte[]>();
         /// <summary>Scene names from the bundle's .unity entries.</summary>
         internal string[] SceneNames = new string[0];
+        /// <summary>The bundles loaded and not unloaded: Application.LoadLevel can load the scenes they list.</summary>
+        internal static readonly List<AssetBundle> loaded = new List<AssetBundle>();
+
+        internal static bool ListsScene(string name)
+        {
+            return loaded.Exists(b => b && Array.IndexOf(b.SceneNames, name) >= 0);
+        }
 
         /// <summary>The bundle in a zip, or null (with a logged error) when the data is no zip.</summary>
         internal static AssetBundle Read(byte[] data)
@@ -148,6 +176,7 @@ namespace UnityEngine
                 return null;
             }
             bundle.SceneNames = scenes.ToArray();
+            loaded.Add(bundle);
             return bundle;
         }
 
@@ -182,6 +211,7 @@ namespace UnityEngine
         public void Unload(bool unloadAllLoadedObjects)
         {
             entries.Clear();
+            loaded.Remove(this);
         }
     }
 
