@@ -52,9 +52,10 @@ namespace UnityEngine
             return new WWW(url, Path.Combine(dir, key + "_" + version));
         }
 
-        public bool isDone { get { return task.IsCompleted; } }
+        /// <summary>A pending download holds the asking frame up to a frame's time, so frames keep the real pace meanwhile.</summary>
+        public bool isDone { get { return task.IsCompleted || Task.WhenAny(task).Wait(TimeSpan.FromSeconds(Host.FrameTime)); } }
         /// <summary>The share of the download received so far (when the server sends its length), 1 when done.</summary>
-        public float progress { get { return isDone ? 1f : received; } }
+        public float progress { get { return task.IsCompleted ? 1f : received; } }
         public string error { get { return isDone ? task.Result.Item2 : null; } }
         public int bytesDownloaded { get { return Bytes == null ? 0 : Bytes.Length; } }
         public string text { get { return Bytes == null ? "" : Decode(Bytes); } }
