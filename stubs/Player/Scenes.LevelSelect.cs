@@ -6,7 +6,7 @@ using Privador.UI;
 public static partial class Scenes
 {
     /// <summary>The level-selection screen with an item for each of levels 1 to 3, and the objects that log the Dbf tables.</summary>
-    static void BuildLevelSelect(GameObject canvas)
+    static LevelSelection BuildLevelSelect(GameObject canvas)
     {
         var screen = Screen<LevelSelection>(canvas, UIEnums.UIScreenID.LevelSelection, "Start");
         for (int level = 1; level <= 3; level++)
@@ -26,5 +26,6 @@ public static partial class Scenes
         GameObject dbf = Obj("Dbf");
         Add<LevelSelectionDbf>(dbf);
         Add<TestDbf>(dbf);
+        return screen;
     }
 }
