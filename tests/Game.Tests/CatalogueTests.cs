@@ -138,7 +138,7 @@ public class CatalogueTests : GameTest, IDisposable
         gate.Reset();
         Do("click Yes");
         Slider slider = GameObject.Find("Item2").GetComponentInChildren<Slider>();
-        RunUntil(() => slider.value > 0f);
+        RunUntil(() => slider.value > 0.4f);
         Assert.Contains("<Progress: 0.5>", Look());
         gate.Set();
         RunUntil(() => Application.loadedLevelName == "level_2");
