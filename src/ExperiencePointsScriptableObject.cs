@@ -13,14 +13,14 @@ public class ExperiencePointsScriptableObject : ScriptableObject {
 	/// <param name="xpPoints">Xp points.</param>
 	public int IsNewLevelAchieved(int curLevel, int xpPoints)
 	{
-		// Only the first entry in list order with Level below curLevel is tested, and xpPoints
-		// must be strictly greater than its points. For example, with curLevel 3 and an entry at
-		// Level 2 needing 250 points, 251 gives 2 and 250 gives 3.
+		// Every entry with Level above curLevel is tested, and xpPoints must be strictly greater
+		// than its points; the last passed one in list order wins. For example, with curLevel 1
+		// and an entry at Level 2 needing 250 points, 251 gives 2 and 250 gives 1.
 		int newLevel = curLevel;
 		for(int i= 0; i < xpDataContainer.Count; ++i)
 		{
 			ExperiencePoints experiencePoints = xpDataContainer [i];
-			if (curLevel <= experiencePoints.Level) 
+			if (curLevel >= experiencePoints.Level) 
 			{
 				continue;
 			}
@@ -29,7 +29,6 @@ public class ExperiencePointsScriptableObject : ScriptableObject {
 			{
 				newLevel = experiencePoints.Level;
 			}
-			break;
 		}
 
 		return newLevel;

@@ -13,7 +13,7 @@ public static partial class Scenes
     {
         GameObject managers = Obj("Managers");
         Add<DontDestroyOnLoad>(managers);
-        Add<GameManager>(managers);
+        Add<GameManager>(managers, "XpData", XpLevels());
         Add<FlyingJattMultiplayer>(managers);
         Add<GoogleAds>(Obj("GoogleAds", managers));
         Add<UnityAdsClient>(Obj("UnityAds"));
@@ -51,6 +51,17 @@ public static partial class Scenes
         Set(screen, "m_lstCurrent", slots[1]);
         Set(screen, "m_lstUncollected", slots[2]);
         Add<UIScreenManager>(canvas, "screenToStart", UIEnums.UIScreenID.MainMenu);
+    }
+
+    /// <summary>The XP asset: levels 1 to 5, each reached when the blossom total passes its points.</summary>
+    static ExperiencePointsScriptableObject XpLevels()
+    {
+        var xp = ScriptableObject.CreateInstance<ExperiencePointsScriptableObject>();
+        xp.name = "XpData";
+        int[] points = { 0, 100, 300, 700, 1500 };
+        for (int i = 0; i < points.Length; i++)
+            xp.xpDataContainer.Add(new ExperiencePoints { Level = i + 1, LevelName = "Level " + (i + 1), points = points[i], Rewards = new List<XPReward>() });
+        return xp;
     }
 
     /// <summary>An AudioSource with a blank clip for each sound and each music track the game plays.</summary>
