@@ -55,6 +55,7 @@ public static partial class Scenes
         level.Tiler = BuildTiler(LevelChunks());
         level.Runner = BuildRunner();
         level.Camera = BuildCamera(level.Runner, level.Tiler);
+        BuildPowerupEffects(level.Runner, level.Camera);
         level.Canvas = Obj("Canvas");
         BuildLevelScreens(level);
         BuildPauseSwitches(level);
@@ -173,6 +174,7 @@ public static partial class Scenes
     {
         var hud = Screen<HUD>(canvas, UIEnums.UIScreenID.HUD, "Pause");
         hud.canGoBack = false;
+        BuildPowerButtons(hud.gameObject);
         hud.gameObject.SetActive(true);
         GameObject go = hud.gameObject;
         Label(go, "DistanceCaption", "Distance");

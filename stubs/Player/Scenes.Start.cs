@@ -72,7 +72,7 @@ public static partial class Scenes
     {
         var xp = ScriptableObject.CreateInstance<ExperiencePointsScriptableObject>();
         xp.name = "XpData";
-        int[] points = { 0, 100, 300, 700, 1500 };
+        int[] points = { 0, 50, 150, 400, 1000 };
         for (int i = 0; i < points.Length; i++)
             xp.xpDataContainer.Add(new ExperiencePoints { Level = i + 1, LevelName = "Level " + (i + 1), points = points[i], Rewards = new List<XPReward>() });
         return xp;

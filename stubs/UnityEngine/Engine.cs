@@ -57,6 +57,8 @@ namespace UnityEngine
 
         internal static void Reset()
         {
+            // As when the player quits, live objects get OnDisable and OnDestroy, so static events let go of them.
+            foreach (GameObject go in objects.ToArray()) if (!go.destroyed && !go.asset && go.transform.parent == null) DestroyNow(go);
             foreach (GameObject go in objects) foreach (Component c in go.comps) c.destroyed = true;
             foreach (GameObject go in objects) go.destroyed = true;
             objects.Clear(); components.Clear(); deferred.Clear(); pendingDestroy.Clear(); invokes.Clear();
