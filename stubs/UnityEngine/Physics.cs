@@ -60,19 +60,22 @@ namespace UnityEngine
                     solids.Add(c);
             List<Collider> touched = new List<Collider>();
             Vector3 start = transform.position;
+            Bounds start0 = bounds;
             foreach (Collider s in solids)
+                if (Physics.Overlap(start0, s.bounds))
+                    touched.Add(s);
+            if (touched.Count > 0)
             {
-                Bounds from = bounds, b = s.bounds;
-                if (!Physics.Overlap(from, b))
-                    continue;
+                // Out of the solids it is sunk in: the shortest push along an axis that clears them all.
                 int axis = 0;
                 float push = float.MaxValue;
-                for (int i = 0; i < 3; i++)
-                    foreach (float p in new[] { b.max[i] - from.min[i], b.min[i] - from.max[i] })
-                        if (Math.Abs(p) < Math.Abs(push)) { push = p; axis = i; }
+                for (int i = 0; i < 6; i++)
+                {
+                    float p = Physics.Clearance(start0, solids, i / 2, i % 2 == 0 ? 1f : -1f);
+                    if (Math.Abs(p) < Math.Abs(push)) { push = p; axis = i / 2; }
+                }
                 transform.position = Set(transform.position, axis, transform.position[axis] + push);
                 flags |= axis != 1 ? CollisionFlags.Sides : push > 0f ? CollisionFlags.Below : CollisionFlags.Above;
-                touched.Add(s);
             }
             for (int axis = 0; axis < 3; axis++)
             {
@@ -280,6 +283,27 @@ namespace UnityEngine
             if (ignoredLayers.Contains(Math.Min(la, lb) * 32 + Math.Max(la, lb)))
                 return true;
             return ignoredPairs.Contains((a, b)) || ignoredPairs.Contains((b, a));
+        }
+
+        /// <summary>The signed shift along axis (in direction sign) that takes box out of every solid it would meet.</summary>
+        internal static float Clearance(Bounds box, List<Collider> solids, int axis, float sign)
+        {
+            float shift = 0f;
+            for (int round = 0; round <= solids.Count; round++)
+            {
+                Vector3 offset = new Vector3(axis == 0 ? shift : 0f, axis == 1 ? shift : 0f, axis == 2 ? shift : 0f);
+                Bounds moved = new Bounds(box.center + offset, box.size);
+                float need = shift;
+                foreach (Collider s in solids)
+                {
+                    Bounds b = s.bounds;
+                    if (Overlap(moved, b))
+                        need = sign > 0f ? Math.Max(need, b.max[axis] - box.min[axis]) : Math.Min(need, b.min[axis] - box.max[axis]);
+                }
+                if (need == shift) return shift;
+                shift = need;
+            }
+            return float.MaxValue;
         }
 
         /// <summary>Boxes that share more than a touching face.</summary>
