@@ -16,8 +16,7 @@ public static partial class Scenes
         menu.canGoBack = false;
         Set(menu, "coins", Label(menu.gameObject, "Blossoms"));
         Set(menu, "distance", Label(menu.gameObject, "Highscore"));
-        Set(menu, "m_RotationObject", Obj("Carousel"));
-        Set(menu, "m_chars", new List<GameObject>());
+        BuildCarousel(menu);
 
         Screen<LevelSelection>(canvas, UIEnums.UIScreenID.LevelSelection, "Start", "Level_1");
         BuildStore(canvas);

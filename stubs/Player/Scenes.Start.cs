@@ -13,7 +13,7 @@ public static partial class Scenes
     {
         GameObject managers = Obj("Managers");
         Add<DontDestroyOnLoad>(managers);
-        Add<GameManager>(managers);
+        Add<GameManager>(managers, "m_CharactersList", CharacterList());
         Add<FlyingJattMultiplayer>(managers);
         Add<GoogleAds>(Obj("GoogleAds", managers));
         Add<UnityAdsClient>(Obj("UnityAds"));
@@ -69,6 +69,6 @@ public static partial class Scenes
             (s == ESounds.MENU_BG || s == ESounds.INGAME_BG ? music : sounds).Add(entry);
         }
         Add<AudioManager>(go, "m_lstGameSound", sounds, "m_lstGameMusic", music,
-            "m_MaleJumpSoundClip", new AudioClip(), "m_FemaleJumpSoundClip", new AudioClip());
+            "m_MaleJumpSoundClip", new AudioClip { name = "MaleJump" }, "m_FemaleJumpSoundClip", new AudioClip { name = "FemaleJump" });
     }
 }
