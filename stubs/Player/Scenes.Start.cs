@@ -13,7 +13,8 @@ public static partial class Scenes
     {
         GameObject managers = Obj("Managers");
         Add<DontDestroyOnLoad>(managers);
-        Add<GameManager>(managers, "m_CharactersList", CharacterList());
+        Add<EventManager>(managers);
+        BuildGameManager(managers);
         Add<FlyingJattMultiplayer>(managers);
         Add<GoogleAds>(Obj("GoogleAds", managers));
         Add<UnityAdsClient>(Obj("UnityAds"));
@@ -51,6 +52,15 @@ public static partial class Scenes
         Set(screen, "m_lstCurrent", slots[1]);
         Set(screen, "m_lstUncollected", slots[2]);
         Add<UIScreenManager>(canvas, "screenToStart", UIEnums.UIScreenID.MainMenu);
+    }
+
+    /// <summary>The GameManager with the countdown item, the characters and the XP table.</summary>
+    static void BuildGameManager(GameObject managers)
+    {
+        GameObject countdownItem = Host.Prefab(Obj("CountdownItem"));
+        Label(countdownItem, "Text");
+        Add<GameManager>(managers, "GameStartPrefabReff", countdownItem, "m_CharactersList", CharacterList(),
+            "XpData", ScriptableObject.CreateInstance<ExperiencePointsScriptableObject>());
     }
 
     /// <summary>An AudioSource with a blank clip for each sound and each music track the game plays.</summary>
