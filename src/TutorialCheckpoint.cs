@@ -109,6 +109,10 @@ public class TutorialCheckpoint : MonoBehaviour {
 
     public void OnLongTouchStart() {
         if (waiting && swipetodo == PlayerControls.Swipe.LongTapStart) {
+            waiting = false;
+            movement.enabled = true;
+
+            DisableCheckpoint();
         }
     }
 

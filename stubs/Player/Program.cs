@@ -74,12 +74,20 @@ public static class Program
         Host.Run(seconds);
     }
 
-    /// <summary>The screens and popups shown, with their texts, buttons, toggles and sliders.</summary>
+    /// <summary>The screens and popups shown, with their texts, buttons, toggles and sliders; the runner's character and named sounds played.</summary>
     public static string Look()
     {
         var sb = new StringBuilder();
         foreach (GameObject root in Host.Roots)
             Walk(root.transform, sb, false);
+        GameObject runner = GameObject.FindGameObjectWithTag(Tags.Player);
+        CharacterSpawner spawner = runner != null ? runner.GetComponentInChildren<CharacterSpawner>() : null;
+        if (spawner != null && spawner.transform.childCount > 0)
+            sb.AppendLine("[Runner] " + spawner.transform.GetChild(0).name);
+        if (AudioManager.Instance != null)
+            foreach (AudioSource a in AudioManager.Instance.GetComponentsInChildren<AudioSource>())
+                if (a.isPlaying && a.clip != null && !string.IsNullOrEmpty(a.clip.name))
+                    sb.AppendLine("[Sound] " + a.name + ": " + a.clip.name);
         return sb.ToString();
     }
 

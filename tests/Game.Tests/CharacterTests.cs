@@ -5,8 +5,9 @@ using Xunit;
 public class CharacterTests : GameTest
 {
     [Fact]
-    public void NextAndPrevTurnTheCarouselAndPickTheCharacterOnThePodium()
+    public void TheCharacterTurnedOntoThePodiumRunsTheNextLevelWithItsJumpSound()
     {
+        PlayerPrefs.SetInt("TutorialPlayed", 1);
         Start();
         Do("click COLLECT");
         Assert.Equal(0, GameVars.SelectedCharacter);
@@ -16,8 +17,15 @@ public class CharacterTests : GameTest
         Do("click Next");
         Assert.Equal(1, GameVars.SelectedCharacter);
         Do("click Prev");
-        Do("click Prev");
-        Assert.Equal(0, GameVars.SelectedCharacter);
+        Assert.Equal(2, GameVars.SelectedCharacter);
+
+        Do("click SinglePlayer");
+        Do("click Level_1");
+        Do("wait 6.5");
+        Do("swipe up");
+        string look = Look();
+        Assert.Contains("[Runner] Character2(Clone)", look);
+        Assert.Contains("[Sound] JUMP: FemaleJump", look);
     }
 
     [Fact]
