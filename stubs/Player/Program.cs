@@ -83,7 +83,8 @@ public static class Program
         GameObject runner = GameObject.FindGameObjectWithTag(Tags.Player);
         CharacterSpawner spawner = runner != null ? runner.GetComponentInChildren<CharacterSpawner>() : null;
         if (spawner != null && spawner.transform.childCount > 0)
-            sb.AppendLine("[Runner] " + spawner.transform.GetChild(0).name);
+            sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[Runner] {0} at x {1:0.0}, y {2:0.0}",
+                spawner.transform.GetChild(0).name, runner.transform.position.x, runner.transform.position.y));
         if (AudioManager.Instance != null)
             foreach (AudioSource a in AudioManager.Instance.GetComponentsInChildren<AudioSource>())
                 if (a.isPlaying && a.clip != null && !string.IsNullOrEmpty(a.clip.name))

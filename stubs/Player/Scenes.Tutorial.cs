@@ -23,6 +23,9 @@ public static partial class Scenes
         BuildPauseSwitches(level);
         GameObject panel = Obj("TutorialPanel", level.Hud.gameObject);
         Set(level.Hud, "tutorialPanel", panel.AddComponent<Image>());
+        GameObject background = Obj("Background", panel);
+        background.AddComponent<RawImage>();
+        Add<RandomTextureSelection>(background, "texs", new Texture[] { new Texture(), new Texture(), new Texture() });
 
         GameObject track = Obj("Tutorial");
         Add<TutorialManager>(track, "instructionLabel", Label(panel, "Instruction"),
