@@ -85,10 +85,10 @@ public static class Program
         if (spawner != null && spawner.transform.childCount > 0)
             sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[Runner] {0} at x {1:0.0}, y {2:0.0}",
                 spawner.transform.GetChild(0).name, runner.transform.position.x, runner.transform.position.y));
-        if (AudioManager.Instance != null)
-            foreach (AudioSource a in AudioManager.Instance.GetComponentsInChildren<AudioSource>())
-                if (a.isPlaying && a.clip != null && !string.IsNullOrEmpty(a.clip.name))
-                    sb.AppendLine("[Sound] " + a.name + ": " + a.clip.name);
+        foreach (GameObject root in Host.Roots)
+            foreach (AudioSource a in root.GetComponentsInChildren<AudioSource>())
+                if (a.isPlaying) sb.AppendLine("[Audio] " + a.name + " playing" + (a.mute ? ", muted" : "")
+                    + (a.clip != null && !string.IsNullOrEmpty(a.clip.name) ? " (" + a.clip.name + ")" : ""));
         return sb.ToString();
     }
 

@@ -25,7 +25,7 @@ public class CharacterTests : GameTest
         Do("swipe up");
         string look = Look();
         Assert.Contains("[Runner] Character2(Clone)", look);
-        Assert.Contains("[Sound] JUMP: FemaleJump", look);
+        Assert.Contains("[Audio] JUMP playing (FemaleJump)", look);
     }
 
     [Fact]
