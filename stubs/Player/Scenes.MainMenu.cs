@@ -21,6 +21,7 @@ public static partial class Scenes
 
         Screen<LevelSelection>(canvas, UIEnums.UIScreenID.LevelSelection, "Start", "Level_1");
         BuildStore(canvas);
+        BuildLobby(canvas);
 
         var settings = Screen<Settings>(canvas, UIEnums.UIScreenID.Settings, "Help", "Credits", "Close");
         Set(settings, "musicToggle", Obj("Music", settings.gameObject).AddComponent<Toggle>());

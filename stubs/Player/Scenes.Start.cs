@@ -13,7 +13,7 @@ public static partial class Scenes
     {
         GameObject managers = Obj("Managers");
         Add<DontDestroyOnLoad>(managers);
-        Add<GameManager>(managers);
+        Add<GameManager>(managers, "XpData", ScriptableObject.CreateInstance<ExperiencePointsScriptableObject>());
         Add<FlyingJattMultiplayer>(managers);
         Add<GoogleAds>(Obj("GoogleAds", managers));
         Add<UnityAdsClient>(Obj("UnityAds"));

@@ -80,17 +80,19 @@ namespace GooglePlayGames
             get { return user ?? new PlayGamesUser(""); }
         }
 
-        /// <summary>Signs in as the local user named by PLAYER_NAME (default "Player"); the callback follows in a later frame.</summary>
+        /// <summary>Signs in as the local user named by PLAYER_NAME (default "Player"), or fails when PLAYGAMES_SIGNIN is "fail"; the callback follows in a later frame.</summary>
         public void Authenticate(Action<bool> callback)
         {
             string name = Environment.GetEnvironmentVariable("PLAYER_NAME");
             PlayGamesUser signedIn = new PlayGamesUser(string.IsNullOrEmpty(name) ? "Player" : name);
+            bool ok = Environment.GetEnvironmentVariable("PLAYGAMES_SIGNIN") != "fail";
             PluginLoop.Post(() =>
             {
-                user = signedIn;
-                Debug.Log("PlayGames: signed in as " + user.userName);
+                if (ok)
+                    user = signedIn;
+                Debug.Log(ok ? "PlayGames: signed in as " + user.userName : "PlayGames: sign-in failed");
                 if (callback != null)
-                    callback(true);
+                    callback(ok);
             });
         }
 
