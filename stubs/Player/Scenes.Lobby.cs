@@ -1,5 +1,5 @@
-// Stand-in for the multiplayer lobby screen of the game's "MainMenu" Unity scene: the match buttons
-// and the race-mode toggles.
+// Stand-in for the multiplayer lobby of the game's "MainMenu" Unity scene: the race-kind toggles and the
+// quick match, invitation and inbox buttons.
 using UnityEngine;
 using UnityEngine.UI;
 using Privador.UI;
@@ -9,15 +9,14 @@ public static partial class Scenes
     static void BuildLobby(GameObject canvas)
     {
         var lobby = Screen<MultiplayerLobbyScreen>(canvas, UIEnums.UIScreenID.MultiplayerLobby,
-            "CreateMatch", "CreateGameWithInvitation", "AcceptInvitations", "Back");
-        lobby.transform.FindChild("Back").GetComponent<Button>().onClick.AddListener(lobby.GoBack);
-        var group = Obj("Modes", lobby.gameObject).AddComponent<ToggleGroup>();
+            "CreateMatch", "CreateGameWithInvitation", "AcceptInvitations");
+        var group = Obj("Kinds", lobby.gameObject).AddComponent<ToggleGroup>();
         Set(lobby, "toggleGroup", group);
-        foreach (string mode in new[] { "Knockout", "1 on 1" })
+        foreach (string kind in new[] { "Knockout", "1 on 1" })
         {
-            var toggle = Obj(mode, group.gameObject).AddComponent<Toggle>();
+            var toggle = Obj(kind, group.gameObject).AddComponent<Toggle>();
             toggle.group = group;
-            toggle.isOn = mode == "Knockout";
+            toggle.isOn = kind == "Knockout";
             toggle.onValueChanged.AddListener(on => lobby.SetCurrentGameMode());
         }
     }

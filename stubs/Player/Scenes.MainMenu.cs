@@ -21,7 +21,6 @@ public static partial class Scenes
 
         Screen<LevelSelection>(canvas, UIEnums.UIScreenID.LevelSelection, "Start", "Level_1");
         BuildStore(canvas);
-        BuildLobby(canvas);
 
         var settings = Screen<Settings>(canvas, UIEnums.UIScreenID.Settings, "Help", "Credits", "Close");
         Toggle music = Obj("Music", settings.gameObject).AddComponent<Toggle>(), sound = Obj("Sound", settings.gameObject).AddComponent<Toggle>();
@@ -41,6 +40,7 @@ public static partial class Scenes
         credits.m_CreditsTextFile = Asset("Credits");
         credits.m_CreditsDisplay = Label(credits.gameObject, "CreditsText");
         Screen<UIScreen>(canvas, UIEnums.UIScreenID.Upgrade, "Close");
+        BuildLobby(canvas);
 
         BuildDialogs(canvas);
         Add<UIScreenManager>(canvas, "screenToStart", UIEnums.UIScreenID.MainMenu);

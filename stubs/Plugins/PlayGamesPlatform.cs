@@ -85,14 +85,17 @@ namespace GooglePlayGames
         {
             string name = Environment.GetEnvironmentVariable("PLAYER_NAME");
             PlayGamesUser signedIn = new PlayGamesUser(string.IsNullOrEmpty(name) ? "Player" : name);
-            bool ok = Environment.GetEnvironmentVariable("PLAYGAMES_SIGNIN") != "fail";
+            if (Environment.GetEnvironmentVariable("PLAYGAMES_SIGNIN") == "fail")
+            {
+                PluginLoop.Post(() => { Debug.Log("PlayGames: sign-in failed"); if (callback != null) callback(false); });
+                return;
+            }
             PluginLoop.Post(() =>
             {
-                if (ok)
-                    user = signedIn;
-                Debug.Log(ok ? "PlayGames: signed in as " + user.userName : "PlayGames: sign-in failed");
+                user = signedIn;
+                Debug.Log("PlayGames: signed in as " + user.userName);
                 if (callback != null)
-                    callback(ok);
+                    callback(true);
             });
         }
 
