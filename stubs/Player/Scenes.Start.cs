@@ -54,16 +54,12 @@ public static partial class Scenes
         Add<UIScreenManager>(canvas, "screenToStart", UIEnums.UIScreenID.MainMenu);
     }
 
-    /// <summary>The GameManager with the countdown item, one placeholder character and the XP table.</summary>
+    /// <summary>The GameManager with the countdown item, the characters and the XP table.</summary>
     static void BuildGameManager(GameObject managers)
     {
         GameObject countdownItem = Host.Prefab(Obj("CountdownItem"));
         Label(countdownItem, "Text");
-        GameObject character = Host.Prefab(Obj("Character0"));
-        Add<AnimationController>(character, "animationControllerRef", character.AddComponent<Animator>());
-        var characters = ScriptableObject.CreateInstance<LevelDataScriptableObject>();
-        characters.AddGOC("Character0", new List<GameObject> { character });
-        Add<GameManager>(managers, "GameStartPrefabReff", countdownItem, "m_CharactersList", characters,
+        Add<GameManager>(managers, "GameStartPrefabReff", countdownItem, "m_CharactersList", CharacterList(),
             "XpData", XpLevels());
     }
 
@@ -94,6 +90,6 @@ public static partial class Scenes
             (s == ESounds.MENU_BG || s == ESounds.INGAME_BG ? music : sounds).Add(entry);
         }
         Add<AudioManager>(go, "m_lstGameSound", sounds, "m_lstGameMusic", music,
-            "m_MaleJumpSoundClip", new AudioClip(), "m_FemaleJumpSoundClip", new AudioClip());
+            "m_MaleJumpSoundClip", new AudioClip { name = "MaleJump" }, "m_FemaleJumpSoundClip", new AudioClip { name = "FemaleJump" });
     }
 }
