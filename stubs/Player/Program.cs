@@ -74,15 +74,21 @@ public static class Program
         Host.Run(seconds);
     }
 
-    /// <summary>The screens and popups shown, with their texts, buttons, toggles and sliders.</summary>
+    /// <summary>The screens and popups shown, with their texts, buttons, toggles and sliders; the runner's character and named sounds played.</summary>
     public static string Look()
     {
         var sb = new StringBuilder();
         foreach (GameObject root in Host.Roots)
             Walk(root.transform, sb, false);
+        GameObject runner = GameObject.FindGameObjectWithTag(Tags.Player);
+        CharacterSpawner spawner = runner != null ? runner.GetComponentInChildren<CharacterSpawner>() : null;
+        if (spawner != null && spawner.transform.childCount > 0)
+            sb.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[Runner] {0} at x {1:0.0}, y {2:0.0}",
+                spawner.transform.GetChild(0).name, runner.transform.position.x, runner.transform.position.y));
         foreach (GameObject root in Host.Roots)
             foreach (AudioSource a in root.GetComponentsInChildren<AudioSource>())
-                if (a.isPlaying) sb.AppendLine("[Audio] " + a.name + " playing" + (a.mute ? ", muted" : ""));
+                if (a.isPlaying) sb.AppendLine("[Audio] " + a.name + " playing" + (a.mute ? ", muted" : "")
+                    + (a.clip != null && !string.IsNullOrEmpty(a.clip.name) ? " (" + a.clip.name + ")" : ""));
         return sb.ToString();
     }
 

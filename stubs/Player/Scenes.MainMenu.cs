@@ -16,10 +16,11 @@ public static partial class Scenes
         menu.canGoBack = false;
         Set(menu, "coins", Label(menu.gameObject, "Blossoms"));
         Set(menu, "distance", Label(menu.gameObject, "Highscore"));
-        Set(menu, "m_RotationObject", Obj("Carousel"));
-        Set(menu, "m_chars", new List<GameObject>());
+        BuildCarousel(menu);
 
-        BuildLevelSelect(canvas);
+        BuildLevelSelect(canvas).m_iMissionIndex = 1;
+        BuildLoading(canvas);
+        BuildLevelHandler();
         BuildStore(canvas);
 
         var settings = Screen<Settings>(canvas, UIEnums.UIScreenID.Settings, "Help", "Credits", "Close");
@@ -40,6 +41,7 @@ public static partial class Scenes
         credits.m_CreditsTextFile = Asset("Credits");
         credits.m_CreditsDisplay = Label(credits.gameObject, "CreditsText");
         Screen<UIScreen>(canvas, UIEnums.UIScreenID.Upgrade, "Close");
+        BuildLobby(canvas);
 
         BuildDialogs(canvas);
         Add<UIScreenManager>(canvas, "screenToStart", UIEnums.UIScreenID.MainMenu);

@@ -13,7 +13,8 @@ public static partial class Scenes
     {
         GameObject managers = Obj("Managers");
         Add<DontDestroyOnLoad>(managers);
-        Add<GameManager>(managers);
+        Add<EventManager>(managers);
+        BuildGameManager(managers);
         Add<FlyingJattMultiplayer>(managers);
         Add<GoogleAds>(Obj("GoogleAds", managers));
         Add<UnityAdsClient>(Obj("UnityAds"));
@@ -59,6 +60,26 @@ public static partial class Scenes
         Add<UIScreenManager>(canvas, "screenToStart", UIEnums.UIScreenID.MainMenu);
     }
 
+    /// <summary>The GameManager with the countdown item, the characters and the XP table.</summary>
+    static void BuildGameManager(GameObject managers)
+    {
+        GameObject countdownItem = Host.Prefab(Obj("CountdownItem"));
+        Label(countdownItem, "Text");
+        Add<GameManager>(managers, "GameStartPrefabReff", countdownItem, "m_CharactersList", CharacterList(),
+            "XpData", XpLevels());
+    }
+
+    /// <summary>The XP asset: levels 1 to 5, each reached when the blossom total passes its points.</summary>
+    static ExperiencePointsScriptableObject XpLevels()
+    {
+        var xp = ScriptableObject.CreateInstance<ExperiencePointsScriptableObject>();
+        xp.name = "XpData";
+        int[] points = { 0, 50, 150, 400, 1000 };
+        for (int i = 0; i < points.Length; i++)
+            xp.xpDataContainer.Add(new ExperiencePoints { Level = i + 1, LevelName = "Level " + (i + 1), points = points[i], Rewards = new List<XPReward>() });
+        return xp;
+    }
+
     /// <summary>An AudioSource with a blank clip for each sound and each music track the game plays.</summary>
     static void BuildAudio(GameObject go)
     {
@@ -75,6 +96,6 @@ public static partial class Scenes
             (s == ESounds.MENU_BG || s == ESounds.INGAME_BG ? music : sounds).Add(entry);
         }
         Add<AudioManager>(go, "m_lstGameSound", sounds, "m_lstGameMusic", music,
-            "m_MaleJumpSoundClip", new AudioClip(), "m_FemaleJumpSoundClip", new AudioClip());
+            "m_MaleJumpSoundClip", new AudioClip { name = "MaleJump" }, "m_FemaleJumpSoundClip", new AudioClip { name = "FemaleJump" });
     }
 }

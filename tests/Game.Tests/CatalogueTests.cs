@@ -144,6 +144,8 @@ public class CatalogueTests : GameTest, IDisposable
         RunUntil(() => Application.loadedLevelName == "level_2");
         Assert.Equal(2, GameVars.LevelNo);
         Assert.Single(Directory.GetFiles(Path.Combine(Dir, "Cache"), "*_1"));
+        Do("wait 7");
+        Assert.NotEqual("0", GameObject.Find("HUD/Distance").GetComponent<Text>().text);
 
         Application.LoadLevel("MainMenu");
         Do("wait 0.2");
