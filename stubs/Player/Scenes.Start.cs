@@ -23,6 +23,12 @@ public static partial class Scenes
         GameObject achievements = Obj("AchievementTracker", managers);
         Add<AchievementTracker>(achievements, "achievementXml", Asset("Achievements"));
         Add<FlyingJattAchievementHandler>(achievements);
+        // The level catalogue: CATALOGUE_URL is the remote catalogue's URL; the bundles' links are relative to its folder.
+        string catalogue = Environment.GetEnvironmentVariable("CATALOGUE_URL") ?? string.Empty;
+        int cut = catalogue.LastIndexOf('/') + 1;
+        Add<AbUrlDataManager>(Obj("AbUrlDataManager", managers), "baseFilePath", catalogue.Substring(0, cut), "fileName", catalogue.Substring(cut));
+        Add<AssetBundleUtil>(Obj("AssetBundleUtil", managers));
+        Add<CachingLoad>(Obj("CachingLoad", managers));
         Add<GameSettingInitilizer>(Obj("GameSettings", managers),
             "SettingsUrlLocation", Environment.GetEnvironmentVariable("SETTINGS_URL") ?? string.Empty,
             "settings", new GameSettings());
@@ -55,17 +61,24 @@ public static partial class Scenes
         Add<UIScreenManager>(canvas, "screenToStart", UIEnums.UIScreenID.MainMenu);
     }
 
-    /// <summary>The GameManager with the countdown item, one placeholder character and the XP table.</summary>
+    /// <summary>The GameManager with the countdown item, the characters and the XP table.</summary>
     static void BuildGameManager(GameObject managers)
     {
         GameObject countdownItem = Host.Prefab(Obj("CountdownItem"));
         Label(countdownItem, "Text");
-        GameObject character = Host.Prefab(Obj("Character0"));
-        Add<AnimationController>(character, "animationControllerRef", character.AddComponent<Animator>());
-        var characters = ScriptableObject.CreateInstance<LevelDataScriptableObject>();
-        characters.AddGOC("Character0", new List<GameObject> { character });
-        Add<GameManager>(managers, "GameStartPrefabReff", countdownItem, "m_CharactersList", characters,
-            "XpData", ScriptableObject.CreateInstance<ExperiencePointsScriptableObject>());
+        Add<GameManager>(managers, "GameStartPrefabReff", countdownItem, "m_CharactersList", CharacterList(),
+            "XpData", XpLevels());
+    }
+
+    /// <summary>The XP asset: levels 1 to 5, each reached when the blossom total passes its points.</summary>
+    static ExperiencePointsScriptableObject XpLevels()
+    {
+        var xp = ScriptableObject.CreateInstance<ExperiencePointsScriptableObject>();
+        xp.name = "XpData";
+        int[] points = { 0, 50, 150, 400, 1000 };
+        for (int i = 0; i < points.Length; i++)
+            xp.xpDataContainer.Add(new ExperiencePoints { Level = i + 1, LevelName = "Level " + (i + 1), points = points[i], Rewards = new List<XPReward>() });
+        return xp;
     }
 
     /// <summary>An AudioSource with a blank clip for each sound and each music track the game plays.</summary>
@@ -84,6 +97,6 @@ public static partial class Scenes
             (s == ESounds.MENU_BG || s == ESounds.INGAME_BG ? music : sounds).Add(entry);
         }
         Add<AudioManager>(go, "m_lstGameSound", sounds, "m_lstGameMusic", music,
-            "m_MaleJumpSoundClip", new AudioClip(), "m_FemaleJumpSoundClip", new AudioClip());
+            "m_MaleJumpSoundClip", new AudioClip { name = "MaleJump" }, "m_FemaleJumpSoundClip", new AudioClip { name = "FemaleJump" });
     }
 }

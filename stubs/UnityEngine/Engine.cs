@@ -57,13 +57,12 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            // As when the player quits: live components are disabled first (static event handlers go with them).
-            foreach (GameObject go in objects.ToArray()) foreach (Component c in go.comps.ToArray())
-                if (c.live && !c.destroyed) { c.live = false; Send(c, "OnDisable", false, null); }
+            // As when the player quits, live objects get OnDisable and OnDestroy, so static events let go of them.
+            foreach (GameObject go in objects.ToArray()) if (!go.destroyed && !go.asset && go.transform.parent == null) DestroyNow(go);
             foreach (GameObject go in objects) foreach (Component c in go.comps) c.destroyed = true;
             foreach (GameObject go in objects) go.destroyed = true;
             objects.Clear(); components.Clear(); deferred.Clear(); pendingDestroy.Clear(); invokes.Clear();
-            scenes.Clear(); routines.Clear(); startQueue.Clear();
+            scenes.Clear(); routines.Clear(); startQueue.Clear(); AssetBundle.loaded.Clear(); bundleScenesLike = null;
             building = frame = 0; pendingLevel = -1; inFrame = loading = false;
         }
 
@@ -301,6 +300,16 @@ namespace UnityEngine
         }
 
         internal static int SceneIndex(string name) { return scenes.FindIndex(s => s.name == name); }
+
+        // The scene a loaded bundle lists, added to the build list; built like the host's chosen scene, or empty without one.
+        internal static string bundleScenesLike;
+
+        internal static int BundleScene(string name)
+        {
+            int like = bundleScenesLike == null ? -1 : SceneIndex(bundleScenesLike);
+            scenes.Add((name, like < 0 ? () => { } : scenes[like].build));
+            return scenes.Count - 1;
+        }
 
         internal static void RequestLoad(int index)
         {

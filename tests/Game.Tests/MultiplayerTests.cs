@@ -10,7 +10,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Multiplayer races: the game plays one side, a second game is played by a Peer on the stand-in room.</summary>
-public class MultiplayerTests : GameTest
+public class MultiplayerTests : GameTest, IDisposable
 {
     /// <summary>A second game on the room server, speaking its line protocol (see stubs/Plugins/RealTimeRoom.cs).</summary>
     protected class Peer : IDisposable
@@ -96,6 +96,13 @@ public class MultiplayerTests : GameTest
         Until(() => Look().Contains(text));
     }
 
+    void IDisposable.Dispose()
+    {
+        Dispose();
+        Environment.SetEnvironmentVariable("PLAYER_NAME", null);
+        Environment.SetEnvironmentVariable("PLAYGAMES_PORT", null);
+    }
+
     static FlyingJattMultiplayer Game { get { return FlyingJattMultiplayer.GetInstance; } }
 
     /// <summary>Signs in, opens the lobby, picks the race kind and creates a quick match.</summary>
@@ -166,8 +173,12 @@ public class MultiplayerTests : GameTest
         {
             GameObject me = GameObject.Find("MyRunner"), other = GameObject.Find("NetworkPlayer1");
             Assert.Equal("Bob", other.GetComponentInChildren<UnityEngine.UI.Text>().text);
-            bob.Packet("*", 'D', 0, 0, 0, 1);
+            byte[] position = Packet('D', 0, 0, 0, 1);
+            BitConverter.GetBytes(30f).CopyTo(position, 1);
+            bob.Send("SEND", bob.Room, 0, "*", Convert.ToBase64String(position));
             bob.ExpectPacket('D');
+            Do("wait 2");
+            Assert.True(other.transform.position.x > 20);
             Do("wait 20");
             Until(() => Look().Contains("[MultiplayerScore]"));
             Assert.True(me.transform.position.x > 100);
