@@ -399,14 +399,14 @@ public class FlyingJattMultiplayer : GPGMultiplayer {
 	{
 		base.OnRoomClosedEvent();
 
-		// Inside a race level, a racer who has not finished or been knocked out still gets a
-		// result screen. Outside a level, the room is simply torn down.
+		// Inside a race level, a racer who has not finished, been knocked out or had a result yet
+		// still gets a result screen. Outside a level, the room is simply torn down.
 		if (GameManager.I.IsMultiplayerMode () && networkPlayerData!= null && networkPlayerData.Count> 1) {
 
 			if (Application.loadedLevelName.Contains ("level_")) {
 
 				if(networkPlayerData [MyNetworkID].playerState != EPlayerGameState.FINISHED &&
-					networkPlayerData [MyNetworkID].playerState != EPlayerGameState.KNOCKOUT ){
+					networkPlayerData [MyNetworkID].playerState != EPlayerGameState.KNOCKOUT && gameWonLostMessage == string.Empty){
 					OnRaceFinished ();
 				}
 			} else {

@@ -209,6 +209,26 @@ public class MultiplayerTests : GameTest, IDisposable
     }
 
     [Fact]
+    public void TheLoserIsPaidOnceWhenTheWinnerLeavesAfterTheRace()
+    {
+        using (Peer bob = RaceHostedByBob())
+        {
+            Until(() => GameObject.Find("MyRunner").GetComponent<PlayerMovement>().CollectedCoins > 0);
+            byte[] end = Packet('D', 0, 0, 0, 1);
+            BitConverter.GetBytes(121f).CopyTo(end, 1);
+            bob.Send("SEND", bob.Room, 0, "*", Convert.ToBase64String(end));
+            Until(() => Game.PlayerStandings.Contains("1. Bob"));
+            bob.Packet("*", 'E', 0);
+            Shows("\"You Lost !\"");
+            long coins = PlayerProfiler.GetInstance.GetTotalCoins();
+            bob.Dispose();
+            Until(() => Game.networkPlayerData["p1_Bob"].playerState == EPlayerGameState.DROPPED);
+            Do("wait 1");
+            Assert.Equal(coins, PlayerProfiler.GetInstance.GetTotalCoins());
+        }
+    }
+
+    [Fact]
     public void KnockoutKnocksTheLastOutEachPeriodUntilOneIsLeft()
     {
         Start();
