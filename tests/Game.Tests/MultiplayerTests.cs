@@ -179,6 +179,10 @@ public class MultiplayerTests : GameTest, IDisposable
             bob.ExpectPacket('D');
             Do("wait 2");
             Assert.True(other.transform.position.x > 20);
+            Do("click Pause");
+            Assert.Contains("[MultiplayerPausePanel]", Look());
+            Do("click Resume");
+            Assert.DoesNotContain("[MultiplayerPausePanel]", Look());
             Do("wait 20");
             Until(() => Look().Contains("[MultiplayerScore]"));
             Assert.True(me.transform.position.x > 100);
