@@ -103,7 +103,7 @@ namespace GooglePlayGames
                     lock (this)
                         Handle(game, line.Split('\t'));
             }
-            catch (IOException)
+            catch (Exception)
             {
             }
             lock (this)

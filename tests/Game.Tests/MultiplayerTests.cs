@@ -27,7 +27,7 @@ public class MultiplayerTests : GameTest, IDisposable
             var reader = new StreamReader(tcp.GetStream());
             new Thread(() =>
             {
-                try { string l; while ((l = reader.ReadLine()) != null) lines.Add(l.Split('\t')); } catch (IOException) { }
+                try { string l; while ((l = reader.ReadLine()) != null) lines.Add(l.Split('\t')); } catch (Exception) { }
             }) { IsBackground = true }.Start();
             Send("HELLO", name);
             Expect("WELCOME");
@@ -101,6 +101,8 @@ public class MultiplayerTests : GameTest, IDisposable
         Dispose();
         Environment.SetEnvironmentVariable("PLAYER_NAME", null);
         Environment.SetEnvironmentVariable("PLAYGAMES_PORT", null);
+        GameVars.LevelNo = 1;
+        FlyingJattMultiplayer.IsRaceStarted = false;
     }
 
     static FlyingJattMultiplayer Game { get { return FlyingJattMultiplayer.GetInstance; } }
