@@ -52,6 +52,7 @@ public class ProgressTests : GameTest
         var server = new TcpListener(IPAddress.Loopback, 0);
         Environment.SetEnvironmentVariable("SETTINGS_URL", Serve(server, "{\"PowerUpMagnetTimer\":7,\"MultiplayerGameWinReward\":300}"));
         Start();
+        for (int i = 0; i < 300 && GameConst.Settings.PowerUpMagnetTimer != 7f; i++) Host.Frame();
         server.Stop();
         Assert.Equal(7f, GameConst.Settings.PowerUpMagnetTimer);
         Assert.Equal(300, GameConst.Settings.MultiplayerGameWinReward);
