@@ -16,6 +16,24 @@ public class SceneComponentTests : ComponentTest
     }
 
     [Fact]
+    public void MovableObstacleMovesOnlyWhenSetTo()
+    {
+        GameObject moving = null, still = null;
+        Load("Road", () =>
+        {
+            moving = At("Roller", 10, 0, 0);
+            Obj("Model", moving).AddComponent<Renderer>();
+            Add<MovableObstacle>(moving, "movementSpeed", new Vector3(-3, 0, 0), "toMove", true);
+            still = At("Rock", 20, 0, 0);
+            Obj("Model", still).AddComponent<Renderer>();
+            Add<MovableObstacle>(still, "movementSpeed", new Vector3(-3, 0, 0));
+        });
+        Host.Run(1f);
+        Assert.InRange(moving.transform.position.x, 6.7f, 7.1f);
+        Assert.Equal(20f, still.transform.position.x, 3);
+    }
+
+    [Fact]
     public void TriggerMakesACameraLookAtItsTargetAndAnotherCircles()
     {
         GameObject looker = null, mover = null;
