@@ -1004,6 +1004,10 @@ public class FlyingJattMultiplayer : GPGMultiplayer {
 				PlayIdleAnimation (networkPlayerData [player.Key].participantsObject);
 			}
 		}
+		// Re-ranked from the latest positions before the race stops, so the result never rests on
+		// standings up to a second old (both racers were ranked first after a close finish).
+		currentTimer = updatePositionTimer;
+		UpdatePlayerStandings ();
 		StopRace ();
 		
 		UpdateFinalStandings ();

@@ -50,7 +50,8 @@ public class MultiplayerKnockout : MonoBehaviour
     void timercompleted()
     {
         // Each time the timer runs out, the last racer is knocked out. A new round starts only
-        // while at least two players remain.
+        // while at least two players remain; otherwise the race ends, unless knocking out the
+        // local player has already ended it.
         Destroy(timer);
         FlyingJattMultiplayer.GetInstance.KnockLastPlayer();
 
@@ -60,7 +61,7 @@ public class MultiplayerKnockout : MonoBehaviour
             CreateTimer();
             StartTimer();
         }
-        else
+        else if (FlyingJattMultiplayer.IsRaceStarted)
         {
             FlyingJattMultiplayer.GetInstance.OnRaceFinished();
         }

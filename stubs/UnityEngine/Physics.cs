@@ -89,7 +89,9 @@ namespace UnityEngine
                 foreach (Collider s in solids)
                 {
                     Bounds b = s.bounds;
-                    if (!Physics.Overlap(sweep, b) || Physics.Overlap(from, b))
+                    // A floor box whose top is level with the controller's feet (a seam between two
+                    // joined floors) is walked over, as Unity's step offset does.
+                    if (!Physics.Overlap(sweep, b) || Physics.Overlap(from, b) || (axis != 1 && b.max.y - from.min.y <= 0.05f))
                         continue;
                     d = d > 0f ? Math.Min(d, b.min[axis] - from.max[axis]) : Math.Max(d, b.max[axis] - from.min[axis]);
                     flags |= axis != 1 ? CollisionFlags.Sides : motion.y < 0f ? CollisionFlags.Below : CollisionFlags.Above;

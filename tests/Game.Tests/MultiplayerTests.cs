@@ -201,6 +201,21 @@ public class MultiplayerTests : GameTest, IDisposable
     }
 
     [Fact]
+    public void TheOtherFinishingFirstIsALossBeforeTheStandingsRefresh()
+    {
+        using (Peer bob = RaceHostedByBob())
+        {
+            byte[] position = Packet('D', 0, 0, 0, 1);
+            BitConverter.GetBytes(300f).CopyTo(position, 1);
+            bob.Send("SEND", bob.Room, 1, "*", Convert.ToBase64String(position));
+            bob.Packet("*", 'E', 0);
+            Until(() => Look().Contains("[MultiplayerScore]"));
+            Assert.Contains("\"You Lost !\"", Look());
+            Assert.Contains("\"Players Rank / 1. Bob / 2. Ann / \"", Look());
+        }
+    }
+
+    [Fact]
     public void QuittingMidRaceEndsTheRaceForTheOther()
     {
         using (Peer bob = RaceHostedByBob())
@@ -267,9 +282,42 @@ public class MultiplayerTests : GameTest, IDisposable
             Until(() => Look().Contains("[MultiplayerScore]"));
             Assert.Equal(EPlayerGameState.KNOCKOUT, Game.networkPlayerData["p1_Bob"].playerState);
             Assert.Contains("\"You Lost !\"", Look());
-            Assert.Contains("\"Players Rank / 1. Cy / 2. Bob / 3. Ann KnockedOut / \"", Look());
+            Assert.Contains("\"Players Rank / 1. Cy / 2. Bob KnockedOut / 3. Ann KnockedOut / \"", Look());
         }
         GameConst.Settings.MultiplayerTime_Knockout = 50;
+    }
+
+    [Fact]
+    public void AKnockedOutRacerFinishesTheRaceOnce()
+    {
+        Start();
+        GameConst.Settings.MultiplayerTime_Knockout = 3;
+        Do("click COLLECT");
+        Do("click Multiplayer");
+        var log = new StringWriter();
+        using (var bob = new Peer("Bob"))
+        {
+            int knockout = (int)EMultiplayerGameMode.Mode_Knockout;
+            bob.Send("QUICK", 1, knockout, 1, 3);
+            bob.Expect("ROOM");
+            Do("click CreateMatch");
+            bob.Expect("CONNECTED");
+            bob.Packet("*", 'A', 1, knockout, 0, 0, 0, 0, 0, 0, 0, 0);
+            Until(() => Look().Contains("[Ready]"));
+            Do("click Ready");
+            bob.Packet("*", 'F');
+            Until(() => FlyingJattMultiplayer.IsRaceStarted);
+            byte[] far = Packet('D', 0, 0, 0, 1);
+            BitConverter.GetBytes(500f).CopyTo(far, 1);
+            bob.Send("SEND", bob.Room, 1, "*", Convert.ToBase64String(far));
+            TextWriter console = Console.Out;
+            Console.SetOut(log);
+            try { Until(() => Look().Contains("[MultiplayerScore]")); Host.Run(1f); }
+            finally { Console.SetOut(console); }
+        }
+        GameConst.Settings.MultiplayerTime_Knockout = 50;
+        Assert.Contains("\"You Lost !\"", Look());
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(log.ToString(), "OnRaceFinished called"));
     }
 
     [Fact]
