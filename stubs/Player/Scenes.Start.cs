@@ -91,6 +91,7 @@ public static partial class Scenes
         {
             AudioSource source = Obj(s.ToString(), go).AddComponent<AudioSource>();
             source.clip = new AudioClip();
+            source.loop = s == ESounds.MENU_BG || s == ESounds.INGAME_BG;
             object entry = Activator.CreateInstance(soundType, true);
             Set(entry, "m_eSound", s);
             Set(entry, "m_eAudioSourceRef", source);

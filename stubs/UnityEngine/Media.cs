@@ -37,18 +37,25 @@ namespace UnityEngine
         }
     }
 
-    public class AudioClip : Object { }
+    public class AudioClip : Object
+    {
+        internal float length = 1f;
+    }
 
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public bool mute;
-        public bool isPlaying { get; private set; }
-        private bool paused;
-        public void Play() { isPlaying = true; paused = false; }
-        public void Stop() { isPlaying = false; paused = false; }
-        public void Pause() { if (isPlaying) { isPlaying = false; paused = true; } }
-        public void UnPause() { if (paused) { isPlaying = true; paused = false; } }
+        public bool loop;
+        private bool playing, paused;
+        private float left;
+        private float end;
+        // A clip that does not loop plays for its length (a second for the blank clips), then stops.
+        public bool isPlaying { get { return playing && (loop || Time.time < end); } }
+        public void Play() { playing = true; paused = false; end = Time.time + (clip != null ? clip.length : 0f); }
+        public void Stop() { playing = false; paused = false; }
+        public void Pause() { if (isPlaying) { playing = false; paused = true; left = end - Time.time; } }
+        public void UnPause() { if (paused) { playing = true; paused = false; end = Time.time + left; } }
     }
 
     public class AudioListener : Behaviour
