@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -264,18 +265,9 @@ public class MultiplayerTests : GameTest, IDisposable
             bob.Expect("ROOM");
             cy.Send("QUICK", 1, knockout, 1, 3);
             cy.Expect("ROOM");
-            Do("click CreateMatch");
-            bob.Expect("CONNECTED");
-            bob.Packet("*", 'A', 1, knockout, 0, 0, 0, 0, 0, 0, 0, 0);
-            Until(() => Look().Contains("[Ready]"));
-            Do("click Ready");
-            bob.Packet("*", 'F');
-            Until(() => FlyingJattMultiplayer.IsRaceStarted);
-            byte[] far = Packet('D', 0, 0, 0, 1);
-            BitConverter.GetBytes(500f).CopyTo(far, 1);
-            cy.Send("SEND", cy.Room, 1, "*", Convert.ToBase64String(far));
-            BitConverter.GetBytes(400f).CopyTo(far, 1);
-            bob.Send("SEND", bob.Room, 1, "*", Convert.ToBase64String(far));
+            RaceKnockout(bob);
+            SendPlace(cy, 500f);
+            SendPlace(bob, 400f);
             Shows("\"You are knocked out! Watching the others.\"");
             Assert.Equal(EPlayerGameState.KNOCKOUT, Game.networkPlayerData["p3_Ann"].playerState);
             Assert.Equal(GameObject.Find("NetworkPlayer2"), Camera.main.GetComponent<PlayerCameraFollow>().target);
@@ -285,6 +277,25 @@ public class MultiplayerTests : GameTest, IDisposable
             Assert.Contains("\"Players Rank / 1. Cy / 2. Bob KnockedOut / 3. Ann KnockedOut / \"", Look());
         }
         GameConst.Settings.MultiplayerTime_Knockout = 50;
+    }
+
+    /// <summary>This game creates the knockout match the peers wait in, takes the host's level, and starts racing.</summary>
+    void RaceKnockout(Peer host)
+    {
+        Do("click CreateMatch");
+        host.Expect("CONNECTED");
+        host.Packet("*", 'A', 1, (int)EMultiplayerGameMode.Mode_Knockout, 0, 0, 0, 0, 0, 0, 0, 0);
+        Until(() => Look().Contains("[Ready]"));
+        Do("click Ready");
+        host.Packet("*", 'F');
+        Until(() => FlyingJattMultiplayer.IsRaceStarted);
+    }
+
+    static void SendPlace(Peer peer, float x)
+    {
+        byte[] place = Packet('D', 0, 0, 0, 1);
+        BitConverter.GetBytes(x).CopyTo(place, 1);
+        peer.Send("SEND", peer.Room, 1, "*", Convert.ToBase64String(place));
     }
 
     [Fact]
@@ -300,16 +311,8 @@ public class MultiplayerTests : GameTest, IDisposable
             int knockout = (int)EMultiplayerGameMode.Mode_Knockout;
             bob.Send("QUICK", 1, knockout, 1, 3);
             bob.Expect("ROOM");
-            Do("click CreateMatch");
-            bob.Expect("CONNECTED");
-            bob.Packet("*", 'A', 1, knockout, 0, 0, 0, 0, 0, 0, 0, 0);
-            Until(() => Look().Contains("[Ready]"));
-            Do("click Ready");
-            bob.Packet("*", 'F');
-            Until(() => FlyingJattMultiplayer.IsRaceStarted);
-            byte[] far = Packet('D', 0, 0, 0, 1);
-            BitConverter.GetBytes(500f).CopyTo(far, 1);
-            bob.Send("SEND", bob.Room, 1, "*", Convert.ToBase64String(far));
+            RaceKnockout(bob);
+            SendPlace(bob, 500f);
             TextWriter console = Console.Out;
             Console.SetOut(log);
             try { Until(() => Look().Contains("[MultiplayerScore]")); Host.Run(1f); }
@@ -317,7 +320,7 @@ public class MultiplayerTests : GameTest, IDisposable
         }
         GameConst.Settings.MultiplayerTime_Knockout = 50;
         Assert.Contains("\"You Lost !\"", Look());
-        Assert.Single(System.Text.RegularExpressions.Regex.Matches(log.ToString(), "OnRaceFinished called"));
+        Assert.Single(Regex.Matches(log.ToString(), "OnRaceFinished called"));
     }
 
     [Fact]
