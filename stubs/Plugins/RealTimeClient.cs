@@ -45,8 +45,16 @@ namespace GooglePlayGames
             }
             writer = new StreamWriter(tcp.GetStream(), new UTF8Encoding(false)) { AutoFlush = true };
             TcpClient mine = tcp;
-            new Thread(() => Read(mine)) { IsBackground = true }.Start();
+            StreamReader reader = new StreamReader(mine.GetStream(), Encoding.UTF8);
             Write("HELLO", platform.localUser.userName);
+            try
+            {
+                reader.ReadLine(); // WELCOME: the server knows this game before anything else reaches it
+            }
+            catch (IOException)
+            {
+            }
+            new Thread(() => Read(mine, reader)) { IsBackground = true }.Start();
             return true;
         }
 
@@ -60,11 +68,10 @@ namespace GooglePlayGames
             tcp = null;
         }
 
-        void Read(TcpClient mine)
+        void Read(TcpClient mine, StreamReader reader)
         {
             try
             {
-                StreamReader reader = new StreamReader(mine.GetStream(), Encoding.UTF8);
                 string line;
                 while ((line = reader.ReadLine()) != null)
                     inbox.Enqueue(line.Split('\t'));
