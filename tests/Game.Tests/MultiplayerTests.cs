@@ -108,14 +108,19 @@ public class MultiplayerTests : GameTest, IDisposable
 
     static FlyingJattMultiplayer Game { get { return FlyingJattMultiplayer.GetInstance; } }
 
-    /// <summary>Signs in, opens the lobby, picks the race kind and creates a quick match.</summary>
+    /// <summary>Signs in, opens the lobby, picks the race kind and creates a quick match, which the server has opened.</summary>
     protected void QuickMatch(string kind)
     {
         Start();
         Do("click COLLECT");
         Do("click Multiplayer");
         Do("toggle " + kind);
+        TextWriter was = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
         Do("click CreateMatch");
+        Until(() => log.ToString().Contains("Room Setup progress"));
+        Console.SetOut(was);
     }
 
     /// <summary>A 1 on 1 room of the game and Bob, connected, with Bob's character (2) sent to the host.</summary>
@@ -331,7 +336,7 @@ public class MultiplayerTests : GameTest, IDisposable
         {
             Do("click Ok");
             Assert.DoesNotContain("Waiting for players", Look());
-            Thread.Sleep(100);
+            Thread.Sleep(500);
             bob.Send("QUICK", 1, (int)EMultiplayerGameMode.Mode_1V1_LevelEnd, 1, 1);
             Assert.Equal("1", bob.Expect("ROOM")[4]);
             Assert.Equal("p1_Bob", bob.Id);
