@@ -108,12 +108,18 @@ public class MultiplayerTests : GameTest, IDisposable
 
     static FlyingJattMultiplayer Game { get { return FlyingJattMultiplayer.GetInstance; } }
 
-    /// <summary>Signs in, opens the lobby, picks the race kind and creates a quick match, which the server has opened.</summary>
-    protected void QuickMatch(string kind)
+    /// <summary>Starts the game, collects the daily reward and opens the multiplayer lobby (signing in).</summary>
+    protected void OpenLobby()
     {
         Start();
         Do("click COLLECT");
         Do("click Multiplayer");
+    }
+
+    /// <summary>Signs in, opens the lobby, picks the race kind and creates a quick match, which the server has opened.</summary>
+    protected void QuickMatch(string kind)
+    {
+        OpenLobby();
         Do("toggle " + kind);
         TextWriter was = Console.Out;
         var log = new StringWriter();
@@ -154,9 +160,7 @@ public class MultiplayerTests : GameTest, IDisposable
     /// <summary>Bob waits in a 1 on 1 room, the game joins it, Bob (the host) sends the level of flat tiles and starts the race.</summary>
     protected Peer RaceHostedByBob()
     {
-        Start();
-        Do("click COLLECT");
-        Do("click Multiplayer");
+        OpenLobby();
         Do("toggle 1 on 1");
         var bob = new Peer("Bob");
         bob.Send("QUICK", 1, (int)EMultiplayerGameMode.Mode_1V1_LevelEnd, 1, 1);
@@ -346,9 +350,7 @@ public class MultiplayerTests : GameTest, IDisposable
     [Fact]
     public void InvitationIsShownAndAcceptedOrDeclined()
     {
-        Start();
-        Do("click COLLECT");
-        Do("click Multiplayer");
+        OpenLobby();
         Do("toggle 1 on 1");
         using (var bob = new Peer("Bob"))
         {
@@ -372,9 +374,7 @@ public class MultiplayerTests : GameTest, IDisposable
     [Fact]
     public void InvitingShowsTheRejection()
     {
-        Start();
-        Do("click COLLECT");
-        Do("click Multiplayer");
+        OpenLobby();
         using (var bob = new Peer("Bob"))
         {
             Do("click CreateGameWithInvitation");
@@ -388,9 +388,7 @@ public class MultiplayerTests : GameTest, IDisposable
     [Fact]
     public void AcceptInvitationsJoinsAWaitingInvitation()
     {
-        Start();
-        Do("click COLLECT");
-        Do("click Multiplayer");
+        OpenLobby();
         using (var bob = new Peer("Bob"))
         {
             bob.Send("INVITE", 1, (int)EMultiplayerGameMode.Mode_Knockout, 1, 3);
