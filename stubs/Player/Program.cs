@@ -34,6 +34,7 @@ public static class Program
         {
             case "click": ok = Host.Click(arg); break;
             case "toggle": ok = Host.Toggle(arg); break;
+            case "slide": ok = Slide(arg); break;
             case "key": if (arg == "escape") Host.QueueKey(KeyCode.Escape); else ok = false; break;
             case "swipe": if (arg == "up" || arg == "down") Swipe(arg == "up" ? 1 : -1); else ok = false; break;
             case "hold": Hold(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
@@ -44,6 +45,15 @@ public static class Program
         }
         Host.Run(0.2f);
         return ok;
+    }
+
+    /// <summary>`slide NAME VALUE`: sets the value of the visible slider of that name.</summary>
+    static bool Slide(string arg)
+    {
+        int cut = arg.LastIndexOf(' ');
+        float value;
+        return cut > 0 && float.TryParse(arg.Substring(cut + 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value)
+            && Host.Slide(arg.Substring(0, cut), value);
     }
 
     static Touch T(TouchPhase phase, Vector2 pos, Vector2 delta)
@@ -88,6 +98,7 @@ public static class Program
         foreach (GameObject root in Host.Roots)
             foreach (AudioSource a in root.GetComponentsInChildren<AudioSource>())
                 if (a.isPlaying) sb.AppendLine("[Audio] " + a.name + " playing" + (a.mute ? ", muted" : "")
+                    + (AudioListener.volume < 1f ? ", volume " + AudioListener.volume.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) : "")
                     + (a.clip != null && !string.IsNullOrEmpty(a.clip.name) ? " (" + a.clip.name + ")" : ""));
         return sb.ToString();
     }

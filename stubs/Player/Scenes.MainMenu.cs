@@ -40,7 +40,7 @@ public static partial class Scenes
         var credits = Screen<CreditsScreen>(canvas, UIEnums.UIScreenID.Credits, "Close");
         credits.m_CreditsTextFile = Asset("Credits");
         credits.m_CreditsDisplay = Label(credits.gameObject, "CreditsText");
-        Screen<UIScreen>(canvas, UIEnums.UIScreenID.Upgrade, "Close");
+        Screen<UIScreen>(canvas, UIEnums.UIScreenID.Upgrade);
         BuildLobby(canvas);
 
         BuildDialogs(canvas);

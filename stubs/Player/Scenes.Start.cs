@@ -58,6 +58,7 @@ public static partial class Scenes
         Set(screen, "m_lstCollected", slots[0]);
         Set(screen, "m_lstCurrent", slots[1]);
         Set(screen, "m_lstUncollected", slots[2]);
+        BuildDialogs(canvas);
         Add<UIScreenManager>(canvas, "screenToStart", UIEnums.UIScreenID.MainMenu);
     }
 

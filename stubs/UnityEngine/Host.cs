@@ -28,6 +28,7 @@ namespace UnityEngine
             Resources.assets.Clear();
             PlayerPrefs.Load();
             Application.loadedLevelName = "";
+            AudioListener.volume = 1f;
             QuitRequested = false;
         }
 
@@ -74,6 +75,15 @@ namespace UnityEngine
             Toggle t = Last<Toggle>(name, x => true);
             if (t == null) return false;
             Engine.Handle(() => t.isOn = !t.isOn);
+            return true;
+        }
+
+        // Sets the value of the last made active Slider of that name, as a drag would.
+        public static bool Slide(string name, float value)
+        {
+            Slider s = Last<Slider>(name, x => true);
+            if (s == null) return false;
+            Engine.Handle(() => s.value = value);
             return true;
         }
 

@@ -78,6 +78,8 @@ public class ProgressTests : GameTest
         Do("click Options");
         Do("toggle Music");
         Do("toggle Sound");
+        Do("slide Volume 0.4");
+        Assert.Equal(0.4f, AudioListener.volume);
 
         Start();
         Assert.Contains("[Audio] MENU_BG playing, muted", Look());

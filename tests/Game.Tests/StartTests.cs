@@ -40,6 +40,10 @@ public class StartTests : GameTest
     public void MenuNavigatesAndAsksBeforeQuitting()
     {
         Start();
+        Do("key escape");
+        Assert.Contains("Do you want to Quit the game ?", Look());
+        Do("click No");
+        Assert.DoesNotContain("Do you want to Quit", Look());
         Do("click COLLECT");
         Do("click Options");
         Assert.Contains("[Settings]", Look());
