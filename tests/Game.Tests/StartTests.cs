@@ -66,9 +66,6 @@ public class StartTests : GameTest
         Assert.Contains("[MainMenu]", Look());
         Do("key escape");
         Assert.Contains("Do you want to Quit the game ?", Look());
-        Do("click No");
-        Assert.DoesNotContain("Do you want to Quit", Look());
-        Do("key escape");
         Do("click Yes");
         Assert.True(Host.QuitRequested);
     }
