@@ -162,7 +162,14 @@ public class AbUrlDataManager: MonoBehaviour {
 		} else {
 			DebugUtils.Log("www:" + www.text);
 
-			var read = ParseDocument(www.text, false);
+			var read = false;
+			try {
+				read = ParseDocument(www.text, false);
+			} catch (System.Exception e) {
+				// A document that does not parse leaves the local copy in use.
+				DebugUtils.Warning("AbDatamanager:: error reading :" + linkData + " ,Error:" + e.Message);
+				ReadLocalDocument();
+			}
 			// Save only when the remote document replaced the list, so the stored text and version
 			// always match urlLink.
 			if(read){

@@ -78,17 +78,18 @@ public class AssetBundleUtil: SingleTon<AssetBundleUtil> {
 
 		var bundleInfo = GetAssetInfo(EBundleTypes.UIScenes.ToString(), sceneName);
 
-		// A bundle already registered under this name is unloaded with its objects first;
-		// otherwise AddLoadedBundle would ignore the fresh download as a duplicate.
+		// With forceLoad a bundle already registered under this name is unloaded with its objects
+		// first; otherwise AddLoadedBundle would ignore the fresh download as a duplicate. Without
+		// forceLoad a registered bundle is kept and reported loaded.
 		var alreadyLoaded = AbUrlDataManager.Instance.IsBundleLoaded (sceneName);
-		if (alreadyLoaded) {
+		if (alreadyLoaded && forceLoad) {
 			AbUrlDataManager.Instance.Unload(sceneName, true);
 		}
 
 		if (bundleInfo != null) {
 			var linkForAssetBundle = bundleInfo.GetLink();
 			DebugUtils.Log("going to load this :" + linkForAssetBundle + "  version:" + (bundleInfo.version));
-			if(forceLoad){
+			if(forceLoad || !alreadyLoaded){
 				StartCoroutine(CachingLoad.Instance.DownloadAndCache(linkForAssetBundle, bundleInfo.version, true, (success, a_wwwObj) => {
 					// Invoked before the bundle is registered, so IsBundleLoaded is still false
 					// inside this callback.
@@ -111,6 +112,8 @@ public class AssetBundleUtil: SingleTon<AssetBundleUtil> {
 						progressCallback.Invoke(progress);
 					}
 				}));
+			} else if (finishCallback != null) {
+				finishCallback.Invoke(true);
 			}
 		}
 	}
@@ -173,17 +176,19 @@ public class AssetBundleUtil: SingleTon<AssetBundleUtil> {
 			}));
 		} else {
 			DebugUtils.Warning("Invalid episode name :" + a_EpisodeName);
+			if(finishCallback!=null){
+				finishCallback.Invoke(false, "Invalid episode name :" + a_EpisodeName);
+			}
 		}
 	}
 
 	/// <summary>
-	/// Returns an empty array when no entry matches. A matching entry without a scene attribute
-	/// makes AddRange throw.
+	/// Returns an empty array when no entry matches or the matching entry lists no scene.
 	/// </summary>
 	public string[] GetScenesInfo(string a_name){
 		var sceneList = new List<string>();
 		var nodeInfo = GetAssetInfo(EBundleTypes.UIScenes.ToString(), a_name);
-		if (nodeInfo != null) {
+		if (nodeInfo != null && nodeInfo.scene != null) {
 			sceneList.AddRange(nodeInfo.scene);
 		}
 		return sceneList.ToArray();

@@ -205,11 +205,7 @@ public class AudioManager : MonoBehaviour
 			return;
 		}
 
-		// While music is muted nothing is stopped, so muted tracks keep running silently.
-		if(Instance.IsMuteMusic)
-		{
-			return;
-		}
+		// Muted tracks are stopped too, so none comes back on unmute.
 		for (int i = 0; i < Instance.m_lstGameMusic.Count; i++)
 		{
 			Instance.m_lstGameMusic [i].AudioSourceRef.Stop ();
@@ -256,12 +252,8 @@ public class AudioManager : MonoBehaviour
 	/// </summary>
 	private void PauseSound ()
 	{
-		if (IsMuteSound)
-		{
-			return;
-		}
-		// Only a playing countdown timer is paused. The flag lets ResumeSound unpause just what
-		// was paused here.
+		// Only a playing countdown timer is paused, muted or not. The flag lets ResumeSound unpause
+		// just what was paused here.
 		for (int i = 0; i < m_lstGameSound.Count; i++)
 		{
 			if (m_lstGameSound [i].Sound == ESounds.COUNTDOWNTIMER) {
@@ -278,11 +270,6 @@ public class AudioManager : MonoBehaviour
 	/// </summary>
 	private void ResumeSound ()
 	{
-		// Returns while sound is muted, which leaves the flag set until a later unmuted resume.
-		if (IsMuteSound)
-		{
-			return;
-		}
 		for (int i = 0; i < m_lstGameSound.Count; i++)
 		{
 			if(isCountdownTimerPaused && m_lstGameSound[i].Sound == ESounds.COUNTDOWNTIMER)

@@ -130,9 +130,8 @@ public class ConfirmationScreen : MonoBehaviour {
 
     void Update()
     {
-        // Escape counts as "No" on every frame, even while the panel is hidden, so the no-callback
-        // may fire again after the dialog has closed.
-        if(Input.GetKeyDown(KeyCode.Escape))
+        // Escape counts as "No" while the panel is shown.
+        if(panel.activeSelf && Input.GetKeyDown(KeyCode.Escape))
         {
             OnNoClicked();
         }

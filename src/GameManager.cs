@@ -810,9 +810,9 @@ public class GameManager : MonoBehaviour
     public void LogEndSinglePlayerLevelTime(string endTime)
     {
         string levelNo = GameVars.LevelNo.ToString();
-        // The end time is part of the event name, so each distinct time produces a separate event
-        // name.
-        EndLogEvent("singleplayer_level_" + levelNo + "_time_" + endTime, new string[] { "level", levelNo , endTime});
+        // Must build the same name as LogStartSinglePlayerLevelTime so the timed event can be
+        // ended; the end time goes with the parameters.
+        EndLogEvent("singleplayer_level_" + levelNo, new string[] { "level", levelNo , endTime});
     }
 
     public void LogStartMultiPlayerLevelTime(int gameMode, int playerCount)

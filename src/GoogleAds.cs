@@ -25,7 +25,7 @@ public class GoogleAds : MonoBehaviour
     /// <summary>
     /// Store reference to the reward based video object.
     /// </summary>
-    private RewardBasedVideoAd rewardBasedVideo;
+    private RewardBasedVideoAd rewardBasedVideo = new RewardBasedVideoAd();
     /// <summary>
     /// Store advertisements is loaded or not ... 
     /// </summary>
@@ -85,7 +85,7 @@ public class GoogleAds : MonoBehaviour
     ///Requests the banner.
     ///</summary>
     public void RequestBanner(){
-        string adUnitId = m_android_BannerAdUnitId;
+        string adUnitId = Application.platform == RuntimePlatform.IPhonePlayer ? m_iOS_BannerAdUnitId : m_android_BannerAdUnitId;
 
         // Create a smart banner at the top of the screen.
         bannerView = new BannerView(adUnitId, AdSize.SmartBanner, AdPosition.Top);
@@ -106,7 +106,7 @@ public class GoogleAds : MonoBehaviour
     ///</summary>
 	public void RequestSplashInterstitial()
     {
-        string adUnitId = m_android_SplashInterstitialAdUintId;
+        string adUnitId = Application.platform == RuntimePlatform.IPhonePlayer ? m_iOS_SplashInterstitialAdUnitId : m_android_SplashInterstitialAdUintId;
 
         // Initialize an InterstitialAd.
         splashInterstitial = new InterstitialAd(adUnitId);
@@ -124,7 +124,7 @@ public class GoogleAds : MonoBehaviour
     /// <summary>Requests the interstitial.</summary>
     public void RequestInterstitial()
     {
-        string adUnitId = m_android_InterstitialAdUintId;
+        string adUnitId = Application.platform == RuntimePlatform.IPhonePlayer ? m_iOS_InterstitialAdUintId : m_android_InterstitialAdUintId;
 
         // Initialize an InterstitialAd.
         interstitial = new InterstitialAd(adUnitId);

@@ -58,12 +58,10 @@ public class HUD : UIScreen {
 
 		switch (button.name)
 		{
-		// Pause fires the global GamePaused event and then calls OnGamePause directly. This HUD
-		// also listens for that event, so the pause screen may be opened twice.
+		// Pause fires the global GamePaused event; this HUD listens for it and opens the pause
+		// screen in OnGamePause.
 		case "Pause":
 				SingleTon<EventManager>.Instance.TriggerEvent (EventManager.eGameEvents.GamePaused);
-
-				OnGamePause ();
 		    break;
 
 		case "GameOver":

@@ -108,8 +108,8 @@ public class InformationScreen : MonoBehaviour {
 
     void Update()
     {
-        // Escape counts as Ok on every frame even while hidden, so the ok-callback may run again.
-        if (Input.GetKeyDown(KeyCode.Escape))
+        // Escape counts as Ok while the panel is shown.
+        if (panel.activeSelf && Input.GetKeyDown(KeyCode.Escape))
         {
             OnOkClicked();
         }

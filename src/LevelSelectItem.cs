@@ -169,6 +169,8 @@ public class LevelSelectItem : MonoBehaviour
 
     void DownloadScene()
     {
+        // A level counts as new only when its bundle was not loaded before this load.
+        bool newLevel = state == EState.Download;
         // Set first so that Clicked ignores taps during the load.
         state = EState.Downloading;
 
@@ -182,9 +184,14 @@ public class LevelSelectItem : MonoBehaviour
             DebugUtils.Log("adding new level" + level_name + " successs:" + success, 14, DebugCategory.ALL);
             // Re-runs Setup to refresh the state, markers and slider from the new loaded status.
             Setup();
-            if (success)
+            // A failed download stops here; level 1 needs no bundle and goes on.
+            if (!success && level_index != 1)
             {
-                // MaxLevels grows only on a successful load.
+                return;
+            }
+            if (success && newLevel)
+            {
+                // MaxLevels grows only on a successful load of a new level.
                 GameVars.MaxLevels++;
             }
 

@@ -20,12 +20,14 @@ public class MultiplayerLobbyScreen : UIScreen
 
 	void OnEnable () {
      
-        GoogleAds.GetInstance.RequestBanner();
+        if (GoogleAds.GetInstance)
+            GoogleAds.GetInstance.RequestBanner();
     }
 
     void OnDisable()
     {
-        GoogleAds.GetInstance.HideBanner();
+        if (GoogleAds.GetInstance)
+            GoogleAds.GetInstance.HideBanner();
     }
 
     public override void OnButtonClick(Button button)

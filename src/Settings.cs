@@ -25,8 +25,11 @@ public class Settings : UIScreen
 	void OnEnable()
 	{
 		// A toggle shows on when its channel is not muted.
-		musicToggle.isOn = !AudioManager.Instance.IsMuteMusic;
-		soundToggle.isOn = !AudioManager.Instance.IsMuteSound;
+		if (AudioManager.Instance)
+		{
+			musicToggle.isOn = !AudioManager.Instance.IsMuteMusic;
+			soundToggle.isOn = !AudioManager.Instance.IsMuteSound;
+		}
 
         GameManager.I.RegisterPromoScreen();
 	}
@@ -74,8 +77,8 @@ public class Settings : UIScreen
         {
             DebugUtils.LogWarning(" :: Settings :: ToggleSound :: Audiomanager reference not found in the scene.");
         }
-       // The profile stores the value AudioManager now holds.
-       PlayerProfiler.GetInstance.MuteSound(AudioManager.Instance.IsMuteSound); 
+       // The profile stores the value the toggle gives, as AudioManager now holds it.
+       PlayerProfiler.GetInstance.MuteSound(!soundToggle.isOn); 
     }
 
     public void ToggleMusic()
@@ -88,7 +91,7 @@ public class Settings : UIScreen
         {
             DebugUtils.LogWarning(" :: Settings :: ToggleMusic :: Audiomanager reference not found in the scene.");
         }
-        PlayerProfiler.GetInstance.MuteSFXMusic(AudioManager.Instance.IsMuteMusic);
+        PlayerProfiler.GetInstance.MuteSFXMusic(!musicToggle.isOn);
     }
 
   

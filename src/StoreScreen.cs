@@ -221,7 +221,8 @@ public class StoreScreen : UIScreen
     {
         coinsLabel.text = "Blossom :" + PlayerProfiler.GetInstance.GetTotalCoins().ToString();
         // A banner is requested when the screen shows and hidden after a successful purchase.
-        GoogleAds.GetInstance.RequestBanner();
+        if (GoogleAds.GetInstance)
+            GoogleAds.GetInstance.RequestBanner();
     }
 
     // Purchase Success

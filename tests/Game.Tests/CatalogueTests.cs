@@ -151,6 +151,30 @@ public class CatalogueTests : GameTest, IDisposable
         Do("wait 0.2");
         Do("click level_selection");
         Assert.DoesNotContain("Tap to download", Item(Look(), 2));
+        bool? kept = null;
+        SingleTon<AssetBundleUtil>.Instance.LoadUISceneFromBundle("level_2", false, false, ok => kept = ok);
+        RunUntil(() => kept == true);
+        Assert.True(SingleTon<AssetBundleUtil>.Instance.IsBundleLoaded("level_2"));
+        int levels = GameVars.MaxLevels;
+        Do("click Level_2");
+        RunUntil(() => Application.loadedLevelName == "level_2");
+        Assert.Equal(levels, GameVars.MaxLevels);
+    }
+
+    [Fact]
+    public void FailedLevelDownloadStaysOnTheLevelSelection()
+    {
+        Catalogue(2, "type=\"UIScenes\" assetname=\"level_2\" scene=\"level_2\"");
+        Serve();
+        Start();
+        RunUntil(() => PlayerPrefs.GetInt("Pref_Version", 0) == 2);
+        Do("click COLLECT");
+        Do("click level_selection");
+        Do("click Level_2");
+        Do("click Yes");
+        RunUntil(() => log.ToString().Contains("successs:False"));
+        Assert.DoesNotContain("SinglePlayer_level_start", log.ToString());
+        Assert.Contains("Tap to download", Item(Look(), 2));
     }
 
     [Fact]
@@ -162,6 +186,10 @@ public class CatalogueTests : GameTest, IDisposable
         Start();
         RunUntil(() => AbUrlDataManager.Instance.GetTextForAsset("gamedata") != "");
         Assert.Equal("coins=5", SingleTon<AssetBundleUtil>.Instance.GetTextForRequiredAsset("gamedata"));
+
+        files["AssetBundlesURLData.xml"] = Encoding.UTF8.GetBytes("<data><version latest=\"3\"/>");
+        Start();
+        RunUntil(() => AbUrlDataManager.Instance.GetTextForAsset("gamedata") != "");
     }
 
     [Fact]

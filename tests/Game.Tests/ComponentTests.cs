@@ -26,16 +26,6 @@ public abstract class ComponentTest : GameTest
         }
         throw new MissingFieldException(field);
     }
-
-    /// <summary>What the engine's log printed while action ran.</summary>
-    protected static string Logged(Action action)
-    {
-        var log = new StringWriter();
-        TextWriter old = Console.Out;
-        Console.SetOut(log);
-        try { action(); } finally { Console.SetOut(old); }
-        return log.ToString();
-    }
 }
 
 /// <summary>UI widgets: the cooldown button, the swipe selector, gratification popups, the level-finish and achievements screens, the log viewer.</summary>

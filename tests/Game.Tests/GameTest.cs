@@ -40,6 +40,16 @@ public abstract class GameTest : IDisposable
         return Program.Look();
     }
 
+    /// <summary>What the engine's log printed while action ran.</summary>
+    protected static string Logged(Action action)
+    {
+        var log = new StringWriter();
+        TextWriter old = Console.Out;
+        Console.SetOut(log);
+        try { action(); } finally { Console.SetOut(old); }
+        return log.ToString();
+    }
+
     public void Dispose()
     {
         Host.Reset();

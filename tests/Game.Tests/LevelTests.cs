@@ -144,7 +144,7 @@ public class LevelTests : GameTest
     public void PauseHoldsTheRunAndAsksBeforeRestartOrQuit()
     {
         Run("Flat");
-        Do("click Pause");
+        Assert.Single(Logged(() => Do("click Pause")).Split('\n'), line => line.Contains("page_nav [btn_name, Pause"));
         Assert.Contains("[PauseMenu]", Look());
         float x = Runner.transform.position.x, cam = Camera.main.transform.position.x;
         Do("wait 1");

@@ -87,6 +87,9 @@ public class ProgressTests : GameTest
         Do("click Options");
         Assert.Contains("<Music: off>", Look());
         Assert.Contains("<Sound: off>", Look());
+        AudioManager.StopMusic();
+        Do("toggle Music");
+        Assert.DoesNotContain("MENU_BG playing", Look());
     }
 
     [Fact]

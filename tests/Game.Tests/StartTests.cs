@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using Privador.UI;
 using UnityEngine;
 using Xunit;
 
@@ -68,5 +69,25 @@ public class StartTests : GameTest
         Assert.Contains("Do you want to Quit the game ?", Look());
         Do("click Yes");
         Assert.True(Host.QuitRequested);
+    }
+
+    [Fact]
+    public void ClosedDialogsIgnoreTheBackKeyAndBackFromTheFirstScreenGoesHome()
+    {
+        Start();
+        Do("click COLLECT");
+        int no = 0, ok = 0;
+        ConfirmationScreen.GetInstance.ShowPage("Join?", () => { }, () => no++);
+        Do("click Yes");
+        InformationScreen.GetInstance.ShowPage("Joined", () => ok++);
+        Do("click Ok");
+        Do("key escape");
+        Assert.Equal(0, no);
+        Assert.Equal(1, ok);
+        Do("click No");
+        Do("click STORE");
+        UIScreenManager.Instance.GoToScreen(UIEnums.UIScreenID.MainMenu);
+        UIScreenManager.Instance.GoBack();
+        Assert.Contains("[MainMenu]", Look());
     }
 }

@@ -74,6 +74,18 @@ public class StoreTests : GameTest
     }
 
     [Fact]
+    public void MenusGoOnWithoutTheAdsObjectAndTheRewardVideoWaitsForItsLoad()
+    {
+        Start();
+        Assert.Contains("Reward based video ad is not ready yet.", Printed(GoogleAds.GetInstance.ShowRewardBasedVideo));
+        typeof(GoogleAds).GetField("_instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+        GameManager.AdDisplayChance = 2;
+        string log = Printed(() => { Do("click COLLECT"); Do("click STORE"); });
+        Assert.DoesNotContain("Exception", log);
+        Assert.Contains("Analytics: main_menu", log);
+    }
+
+    [Fact]
     public void CrossPromotionPaysOnceAlsoAfterARestart()
     {
         Start();

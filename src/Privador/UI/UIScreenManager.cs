@@ -71,6 +71,8 @@ namespace Privador.UI
             if (Input.GetKeyDown(KeyCode.Escape))
             {
                 UIScreen currentScreen = GetCurrentScreen();
+                if (currentScreen == null)
+                    return;
                 // onEscape runs before the back logic, so a screen's own escape action and the
                 // return to a previous screen can both happen on one key press.
                 if (currentScreen.onEscape != null)
@@ -198,10 +200,10 @@ namespace Privador.UI
 
             UIEnums.UIScreenID currentScreenID = currentScreen;
             //If no previous screens are available send back to home view
-            if (_previousScreens.Count <= 1)
+            if (_previousScreens.Count <= 1 || _previousScreens.IndexOf(currentScreenID) == 0)
             {
-                // With one entry or none in the history the player falls back to MainMenu and the
-                // current ID is dropped from the history.
+                // With one entry or none in the history, or the current ID first in it, the player
+                // falls back to MainMenu and the current ID is dropped from the history.
                 GoToScreen(UIEnums.UIScreenID.MainMenu);
                 _previousScreens.Remove(currentScreenID);
                 return;
@@ -211,8 +213,7 @@ namespace Privador.UI
             //Otherwise get the previous screen index (Normal flow back)
             if (_previousScreens.Contains(currentScreenID))
             {
-                // The target is the entry just before the current ID. If the current ID is first
-                // in the list this gives -1, and indexing the list throws.
+                // The target is the entry just before the current ID.
                 index = _previousScreens.IndexOf(currentScreenID) - 1;
             }
             else
