@@ -25,7 +25,7 @@ public class GoogleAds : MonoBehaviour
     /// <summary>
     /// Store reference to the reward based video object.
     /// </summary>
-    private RewardBasedVideoAd rewardBasedVideo = new RewardBasedVideoAd();
+    private RewardBasedVideoAd rewardBasedVideo = RewardBasedVideoAd.Instance;
     /// <summary>
     /// Store advertisements is loaded or not ... 
     /// </summary>

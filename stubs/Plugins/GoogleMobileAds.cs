@@ -102,6 +102,8 @@ namespace GoogleMobileAds.Api
 
     public class RewardBasedVideoAd
     {
+        public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
+
         bool loaded;
 
         public void LoadAd(AdRequest request, string adUnitId)
