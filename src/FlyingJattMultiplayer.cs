@@ -392,6 +392,8 @@ public class FlyingJattMultiplayer : GPGMultiplayer {
 			networkPlayerData [playerId].playerState = EPlayerGameState.DROPPED;
 			Debug.Log ("User " + user + " left the room.");
 	
+		} else if (!networkPlayerData [playerId].isMe) {
+			networkPlayerData [playerId].playerState = EPlayerGameState.DROPPED;
 		}
     }
 
@@ -760,8 +762,8 @@ public class FlyingJattMultiplayer : GPGMultiplayer {
 	#region Race code
 
 	/// <summary>
-	/// Loops until every player is READY, then broadcasts the start, waits briefly so the packet
-	/// can arrive, and starts its own intro.
+	/// Loops until every player still in the room is READY, then broadcasts the start, waits
+	/// briefly so the packet can arrive, and starts its own intro.
 	/// </summary>
 	IEnumerator CheckForRaceStart(){
 
@@ -775,7 +777,7 @@ public class FlyingJattMultiplayer : GPGMultiplayer {
 				
 				foreach (KeyValuePair<string, NetworkPlayerData> player in networkPlayerData)
 				{
-					if (networkPlayerData [player.Key].playerState != EPlayerGameState.READY) {
+					if (networkPlayerData [player.Key].playerState != EPlayerGameState.READY && networkPlayerData [player.Key].playerState != EPlayerGameState.DROPPED) {
 						startRace = false;
 						break;
 					}
@@ -805,15 +807,16 @@ public class FlyingJattMultiplayer : GPGMultiplayer {
 	}
 
 	/// <summary>
-	/// Every racer, including ones that have not finished loading, is set to PLAYING at the same
-	/// moment.
+	/// Every racer still in the room, including ones that have not finished loading, is set to
+	/// PLAYING at the same moment.
 	/// </summary>
 	void StartRace(){
 		IsRaceStarted = true;
 
 		foreach (KeyValuePair<string, NetworkPlayerData> player in networkPlayerData)
 		{
-			networkPlayerData [player.Key].playerState = EPlayerGameState.PLAYING;
+			if (networkPlayerData [player.Key].playerState != EPlayerGameState.DROPPED)
+				networkPlayerData [player.Key].playerState = EPlayerGameState.PLAYING;
 		}
 		Debug.Log ("=> FlyingJattMultiplayer.cs :: StartRace :: All Player state Is Playing.");
 		if (myPlayerObj) {
@@ -915,9 +918,8 @@ public class FlyingJattMultiplayer : GPGMultiplayer {
 			strPlayerStandings = strStandings;
 			foreach (KeyValuePair<string, NetworkPlayerData> player in networkPlayerData)
 			{
-				// Looks players up by name, so two players with the same display name would make
-				// SingleOrDefault throw.
-				networkPlayerData[player.Key].playerWinningPosition = playerStandings.SingleOrDefault(s=>s.playerName == networkPlayerData[player.Key].playerName).playerWinningPosition;
+				// Looks each player's own entry up, so two players may share a display name.
+				networkPlayerData[player.Key].playerWinningPosition = playerStandings.SingleOrDefault(s=>s == networkPlayerData[player.Key]).playerWinningPosition;
 			} 
 
 			currentTimer = 0.0f;

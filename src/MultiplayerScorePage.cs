@@ -14,6 +14,7 @@ public class MultiplayerScorePage : UIScreen
     Text playerStandings;
     [SerializeField]
     Text reward;
+    bool rewardPaid;
 
     public override void OnButtonClick(Button button)
     {
@@ -51,8 +52,8 @@ public class MultiplayerScorePage : UIScreen
         {
             GameManager.I.ViewPage("game_over");
             
-            // A reward of zero hides the reward line; otherwise the coins are added every time
-            // this page opens, so reopening it pays again.
+            // A reward of zero hides the reward line; otherwise the coins are added the first
+            // time this race's page opens, so reopening it does not pay again.
             if (FlyingJattMultiplayer.GetInstance.MyReward==0)
             {
                 SetPlayerWonStatusMessage(FlyingJattMultiplayer.GetInstance.GameWonLostMessage, FlyingJattMultiplayer.GetInstance.PlayerStandings);
@@ -60,7 +61,9 @@ public class MultiplayerScorePage : UIScreen
             else
             {
                 SetPlayerWonStatusMessage(FlyingJattMultiplayer.GetInstance.GameWonLostMessage, FlyingJattMultiplayer.GetInstance.PlayerStandings, FlyingJattMultiplayer.GetInstance.MyReward.ToString());
-                GameManager.I.AddCoins(FlyingJattMultiplayer.GetInstance.MyReward);
+                if (!rewardPaid)
+                    GameManager.I.AddCoins(FlyingJattMultiplayer.GetInstance.MyReward);
+                rewardPaid = true;
             }
             GameManager.I.ShowVideoAds();
         }

@@ -66,7 +66,7 @@ public class NetworkPlayer : MonoBehaviour
         // each tick.
         if (Vector3.Distance(transform.position, NewPosition) > 0.01f)
         {
-            transform.position = Vector3.Lerp(transform.position, NewPosition, Time.smoothDeltaTime * moveSpeed);
+            transform.position = Vector3.Lerp(transform.position, NewPosition, Time.deltaTime * moveSpeed);
         }
         // A gap over snapDistance (5 units) jumps straight there, so a lagging racer never drifts
         // slowly across the track.

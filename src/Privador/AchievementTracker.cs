@@ -75,8 +75,8 @@ namespace Privador{
 		}
 		
 		/// <summary>
-		/// Null or empty input falls back to the assigned XML asset. Parsed entries are added to
-		/// the existing list, and ids restart from 0 on each call.
+		/// Null or empty input falls back to the assigned XML asset. Parsed entries replace the
+		/// existing list, and ids restart from 0 on each call.
 		/// </summary>
 		private void ParseAchievementData(string achievementData = "")
 		{
@@ -90,6 +90,7 @@ namespace Privador{
 			StringReader xmlStringReader = new StringReader(achievementData);
 			XmlReader xmlReader = XmlReader.Create(xmlStringReader);
 			
+			lstAchievements.Clear();
 			int m_achievementId = 0;
 			while (xmlReader.Read())
 			{

@@ -137,7 +137,10 @@ namespace Privador
 		public void OnLeftRoom()
 		{
 		    // Moving to Aborted clears the stored invitations and raises the room-closed event, as
-		    // done in ChangeGameState.
+		    // done in ChangeGameState. Once Cleanup has replaced this listener with a new game's, a
+		    // late leave of the old room leaves that game's state alone.
+		    if (_instance != null && _instance != this)
+		        return;
 		    ChangeGameState(EMultiplayerSetupState.Aborted);
 		}
 
@@ -170,7 +173,8 @@ namespace Privador
                 foreach (string participant in participantIds)
                 {
                     Participant parti = GetParticipant(participant);
-                    MultiplayerEventManager.GetInstance().OnUserDisconnected(parti.DisplayName, parti.ParticipantId);
+                    if (parti != null)
+                        MultiplayerEventManager.GetInstance().OnUserDisconnected(parti.DisplayName, parti.ParticipantId);
                 }
 
                 var connectedPlayers = GetAllParticipants();
@@ -415,8 +419,9 @@ namespace Privador
         /// <param name="OnGetUserData">On get user data.</param>
         public void GetMyPlayerScore(string leaderboardId, UnityEngine.Events.UnityAction<long> OnGetUserData = null)
         {
-            // Loads the top 100 all-time public scores only to read PlayerScore. The callback is
-            // skipped when the data is invalid or the status is not Success.
+            // Loads the top 100 all-time public scores only to read PlayerScore, which is absent
+            // (read as 0) before the player posts one. The callback is skipped when the data is
+            // invalid or the status is not Success.
             PlayGamesPlatform.Instance.LoadScores(leaderboardId, LeaderboardStart.TopScores, 100,
             LeaderboardCollection.Public, LeaderboardTimeSpan.AllTime, data =>
              {
@@ -424,7 +429,7 @@ namespace Privador
                  {
                      if (data.Status == ResponseStatus.Success)
                      {
-                         long iUserScore = data.PlayerScore.value;
+                         long iUserScore = data.PlayerScore != null ? data.PlayerScore.value : 0;
 
                          if (OnGetUserData != null)
                          {

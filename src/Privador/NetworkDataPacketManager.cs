@@ -50,6 +50,7 @@ namespace Privador
 				packet.packetId = data [0];
 				packet.packetData = data;
 				packet.players = participants.ToList ();
+				lstNetworkDataPacket.Add (packet);
 				Debug.Log ("Network packet created with id : " + packet.packetId);
 			}
 		}

@@ -155,15 +155,15 @@ namespace GooglePlayGames
             Reply(callback, ok);
         }
 
-        /// <summary>Answers in a later frame with the signed-in user's kept score (0 when none).</summary>
+        /// <summary>Answers in a later frame with the signed-in user's kept score (no score, null, when none was posted).</summary>
         public void LoadScores(string leaderboardId, LeaderboardStart start, int rowCount, LeaderboardCollection collection,
             LeaderboardTimeSpan timeSpan, Action<LeaderboardScoreData> callback)
         {
-            PlayGamesScore score = new PlayGamesScore();
+            PlayGamesScore score = null;
             Dictionary<string, long> board;
             long value;
             if (user != null && Load().scores.TryGetValue(leaderboardId, out board) && board.TryGetValue(user.userName, out value))
-                score.value = value;
+                score = new PlayGamesScore { value = value };
             LeaderboardScoreData data = new LeaderboardScoreData(user != null ? ResponseStatus.Success : ResponseStatus.NotAuthorized, score);
             PluginLoop.Post(() => callback(data));
         }

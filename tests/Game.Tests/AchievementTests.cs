@@ -85,19 +85,36 @@ public class AchievementTests : GameTest
         PlayerPrefs.SetString("Death Master", "DIE_x@false_false");
         PlayerPrefs.SetString("Super Power", "POWERUPMULTIPLIER_1@true_true");
         Start();
-        var unlocked = new List<string>();
-        UnityAction<string, string, string, int> onUnlock = (name, id, text, reward) => unlocked.Add(name);
-        AchievementTracker.OnAchievementUnlockedEvent += onUnlock;
-        try
+        Assert.Equal(new[] { "Bullseye" }, Unlocked(tracker =>
         {
-            AchievementTracker tracker = AchievementTracker.GetInstance();
             tracker.TrackAchievement(AchievementTracker.EAchievementType.COINS, 10);
             tracker.TrackAchievement(AchievementTracker.EAchievementType.POWERUPMULTIPLIER, 1);
             tracker.TrackAchievement(AchievementTracker.EAchievementType.DIE, 1);
-        }
-        finally { AchievementTracker.OnAchievementUnlockedEvent -= onUnlock; }
-        Assert.Equal(new[] { "Bullseye" }, unlocked);
+        }));
         Assert.Equal("COINS_100@true_true", PlayerPrefs.GetString("Bullseye"));
         Assert.Equal("DIE_1@false_false", PlayerPrefs.GetString("Death Master"));
+    }
+
+    /// <summary>The names of the achievements that the calls in track unlock.</summary>
+    static List<string> Unlocked(Action<AchievementTracker> track)
+    {
+        var unlocked = new List<string>();
+        UnityAction<string, string, string, int> onUnlock = (name, id, text, reward) => unlocked.Add(name);
+        AchievementTracker.OnAchievementUnlockedEvent += onUnlock;
+        try { track(AchievementTracker.GetInstance()); }
+        finally { AchievementTracker.OnAchievementUnlockedEvent -= onUnlock; }
+        return unlocked;
+    }
+
+    [Fact]
+    public void ServerDataReplacesTheBundledAchievementsSoAnUnlockFiresOnce()
+    {
+        Start();
+        Assert.Equal(new[] { "Road Trip" }, Unlocked(tracker =>
+        {
+            tracker.SetDataFromServer("<Achievements><Achievement name=\"Road Trip\" uniqueId=\"rt\" description=\"Use a magnet\" progressive=\"false\" reward=\"20\">"
+                + "<AchievementData type=\"POWERUPMAGNET\" target=\"1\" /></Achievement></Achievements>");
+            tracker.TrackAchievement(AchievementTracker.EAchievementType.POWERUPMAGNET, 1);
+        }));
     }
 }

@@ -124,4 +124,16 @@ public class SceneComponentTests : ComponentTest
         Host.Frame();
         Assert.Equal("ABC", Order());
     }
+
+    [Fact]
+    public void APacketRegisteredTwiceIsKeptOnce()
+    {
+        var packets = new Privador.NetworkDataPacketManager();
+        string log = Logged(() =>
+        {
+            packets.RegisterPacketWithData(new byte[] { (byte)'A', 1 }, new[] { "p1_Ann", "p2_Bob" });
+            packets.RegisterPacketWithData(new byte[] { (byte)'A', 2 }, new[] { "p1_Ann", "p2_Bob" });
+        });
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(log, "Network packet created"));
+    }
 }

@@ -121,6 +121,12 @@ public class MultiplayerTests : GameTest, IDisposable
     {
         OpenLobby();
         Do("toggle " + kind);
+        CreateMatch();
+    }
+
+    /// <summary>Creates a quick match of the chosen kind, which the server has opened.</summary>
+    protected void CreateMatch()
+    {
         TextWriter was = Console.Out;
         var log = new StringWriter();
         Console.SetOut(log);
@@ -204,6 +210,7 @@ public class MultiplayerTests : GameTest, IDisposable
             Assert.Contains("\"Players Rank / 1. Ann / 2. Bob / \"", look);
             Assert.Contains("\"Your Reward : 200\"", look);
             int picked = me.GetComponent<PlayerMovement>().CollectedCoins;
+            Privador.UI.UIScreenManager.Instance.GoToScreen(Privador.UI.UIEnums.UIScreenID.MultiplayerScore);
             Do("click Back");
             Assert.Equal("MainMenu", Application.loadedLevelName);
             Assert.Contains("\"Blossom: " + (50 + 200 + picked) + "\"", Look());
@@ -269,11 +276,7 @@ public class MultiplayerTests : GameTest, IDisposable
         using (var bob = new Peer("Bob"))
         using (var cy = new Peer("Cy"))
         {
-            int knockout = (int)EMultiplayerGameMode.Mode_Knockout;
-            bob.Send("QUICK", 1, knockout, 2, 3);
-            bob.Expect("ROOM");
-            cy.Send("QUICK", 1, knockout, 1, 3);
-            cy.Expect("ROOM");
+            WaitInKnockout(bob, cy);
             RaceKnockout(bob);
             SendPlace(cy, 500f);
             SendPlace(bob, 400f);
@@ -288,16 +291,40 @@ public class MultiplayerTests : GameTest, IDisposable
         GameConst.Settings.MultiplayerTime_Knockout = 50;
     }
 
-    /// <summary>This game creates the knockout match the peers wait in, takes the host's level, and starts racing.</summary>
-    void RaceKnockout(Peer host)
+    /// <summary>Bob opens a knockout match for three and Cy joins it.</summary>
+    static void WaitInKnockout(Peer bob, Peer cy)
+    {
+        int knockout = (int)EMultiplayerGameMode.Mode_Knockout;
+        bob.Send("QUICK", 1, knockout, 2, 3);
+        bob.Expect("ROOM");
+        cy.Send("QUICK", 1, knockout, 1, 3);
+        cy.Expect("ROOM");
+    }
+
+    /// <summary>This game creates the knockout match the peers wait in, takes the host's level (a leaving peer leaves then), and starts racing.</summary>
+    void RaceKnockout(Peer host, Peer leaving = null)
     {
         Do("click CreateMatch");
         host.Expect("CONNECTED");
         host.Packet("*", 'A', 1, (int)EMultiplayerGameMode.Mode_Knockout, 0, 0, 0, 0, 0, 0, 0, 0);
+        if (leaving != null) leaving.Send("LEAVE");
         Until(() => Look().Contains("[Ready]"));
         Do("click Ready");
         host.Packet("*", 'F');
         Until(() => FlyingJattMultiplayer.IsRaceStarted);
+    }
+
+    [Fact]
+    public void ARacerLeavingBeforeTheRaceObjectsExistIsDroppedAndStaysDropped()
+    {
+        OpenLobby();
+        using (var bob = new Peer("Bob"))
+        using (var cy = new Peer("Cy"))
+        {
+            WaitInKnockout(bob, cy);
+            RaceKnockout(bob, cy);
+            Until(() => Game.PlayerStandings.Contains("Cy Disconnected"));
+        }
     }
 
     static void SendPlace(Peer peer, float x)
@@ -344,6 +371,25 @@ public class MultiplayerTests : GameTest, IDisposable
             bob.Send("QUICK", 1, (int)EMultiplayerGameMode.Mode_1V1_LevelEnd, 1, 1);
             Assert.Equal("1", bob.Expect("ROOM")[4]);
             Assert.Equal("p1_Bob", bob.Id);
+        }
+    }
+
+    [Fact]
+    public void TheLastRoomsLateLeaveLeavesTheNextGameAlone()
+    {
+        QuickMatch("1 on 1");
+        Privador.GPGMultiplayerHandler last = Privador.GPGMultiplayerHandler.GetInstance;
+        Do("click Ok");
+        CreateMatch();
+        using (var bob = new Peer("Bob"))
+        {
+            bob.Send("QUICK", 1, (int)EMultiplayerGameMode.Mode_1V1_LevelEnd, 1, 1);
+            bob.Expect("CONNECTED");
+            Until(() => Game.networkPlayerData.Count == 2);
+            last.OnLeftRoom();
+            Do("wait 1");
+            Assert.DoesNotContain("Game Aborted", Look());
+            Assert.Equal(2, Game.networkPlayerData.Count);
         }
     }
 
