@@ -61,7 +61,15 @@ public class GameSettingInitilizer : MonoBehaviour
 
     private GameSettings GetObj(string data)
     {
-        return JsonReader.Deserialize<GameSettings>(data);
+        // JsonFx throws on text that is not valid JSON; that reads as no settings.
+        try
+        {
+            return JsonReader.Deserialize<GameSettings>(data);
+        }
+        catch (Exception)
+        {
+            return null;
+        }
     }
 
     private void Load()
