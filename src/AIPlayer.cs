@@ -55,7 +55,8 @@ public class AIPlayer : MonoBehaviour {
 		}
 		if(collider.gameObject.name.Contains("Point"))
 		{
-			if(waypointHolder == null)
+			// Past the chunk's last waypoint there is no active one until the next chunk is entered.
+			if(waypointHolder == null || activeWaypoint == null)
 				return;
 		
 			if(CheckWaypointWithActiveWaypoint(collider))
@@ -64,8 +65,10 @@ public class AIPlayer : MonoBehaviour {
 			}
 			else if(transform.position.x > activeWaypoint.position.x)
 			{
+				// A passed waypoint gives way to the next one, as in the air in Update.
+				activeWaypoint = waypointHolder.GetNextPoint(activeWaypointIndex);
 				activeWaypointIndex++;
-				if(CheckWaypointWithActiveWaypoint(collider))
+				if(activeWaypoint != null && CheckWaypointWithActiveWaypoint(collider))
 				{
 					CheckWaypoint();
 				}
@@ -78,8 +81,9 @@ public class AIPlayer : MonoBehaviour {
 	{
 		if(collider.gameObject.tag.Equals("WaypointChunk"))
 		{
-			waypointHolder = collider.gameObject.GetComponent<AIWaypoints>();
-			if(waypointHolder == null){}
+			// Leaving the chunk being tracked ends its waypoints; leaving an earlier one keeps the new chunk's.
+			if(waypointHolder == collider.gameObject.GetComponent<AIWaypoints>())
+				waypointHolder = null;
 		}
 	}
 

@@ -106,7 +106,13 @@ public class AnimationController : MonoBehaviour
     {
         // Plays the animation chosen in the inspector as the starting pose.
         PlayAnimation(eAnimations);
+    }
 
+    /// <summary>
+    /// Handlers are added each time the object is enabled, as OnDisable removes them.
+    /// </summary>
+    void OnEnable()
+    {
         SingleTon<EventManager>.Instance.RegisterEvent(EventManager.eGameEvents.InputSwipeUp, OnPlayerJump);
         SingleTon<EventManager>.Instance.RegisterEvent(EventManager.eGameEvents.Idle, PlayIdleAnimation);
         SingleTon<EventManager>.Instance.RegisterEvent(EventManager.eGameEvents.Run, OnPlayerRun);
@@ -120,10 +126,6 @@ public class AnimationController : MonoBehaviour
     {
     }
 
-    /// <summary>
-    /// Handlers are removed on disable but added only in Start, so after the object is re-enabled
-    /// these events no longer reach it.
-    /// </summary>
     void OnDisable()
     {
         if (SingleTon<EventManager>.Instance)

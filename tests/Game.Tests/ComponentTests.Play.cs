@@ -106,6 +106,54 @@ public class PlayComponentTests : ComponentTest
     }
 
     [Fact]
+    public void AiRacerKeepsToTheNewChunksWaypointsPastSkippedAndLastOnes()
+    {
+        GameObject ai = null;
+        Load("Race", () =>
+        {
+            Box("Ground", 11.5f, -0.5f, 33, 1);
+            Box("Step", 44, 0.5f, 32, 1);
+            GameObject Chunk(float from, float to, params float[] points)
+            {
+                GameObject chunk = Box("Chunk", (from + to) / 2, 1, to - from, 6, true);
+                chunk.tag = "WaypointChunk";
+                for (int i = 0; i < points.Length; i += 2) Box("Point" + i / 2, points[i], points[i + 1], 1, 1, true, chunk);
+                Add<AIWaypoints>(chunk);
+                return chunk;
+            }
+            // A's second point and B's third lie too high to touch; B's first lies before B.
+            Chunk(-2, 16, 0, 1, 3, 6);
+            Chunk(13, 45, 12, 1, 14, 1, 20, 6, 22, 1, 26, 1, 31, 2.5f);
+            ai = Obj("AI");
+            ai.transform.position = new Vector3(-3, 1, 0);
+            Obj("Foresight", ai).transform.localPosition = new Vector3(2.5f, 0, 0);
+            ai.AddComponent<CharacterController>();
+            Add<AIPlayer>(ai, "moving", true);
+        });
+        string log = Logged(() =>
+        {
+            for (int i = 0; i < 300 && ai.transform.position.x < 46; i++) Host.Frame();
+        });
+        Assert.True(ai.transform.position.x >= 46, "stopped at " + ai.transform.position.x);
+        Assert.DoesNotContain("Exception", log);
+    }
+
+    [Fact]
+    public void CharacterAnimationFollowsTheGameAfterTheCharacterIsShownAgain()
+    {
+        GameObject model = null;
+        Load("Podium", () =>
+        {
+            model = Obj("Model");
+            Add<AnimationController>(model, "animationControllerRef", Add<Animator>(model));
+        });
+        model.SetActive(false);
+        model.SetActive(true);
+        SingleTon<EventManager>.Instance.TriggerEvent(EventManager.eGameEvents.InputSwipeUp);
+        Assert.True(model.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("jump"));
+    }
+
+    [Fact]
     public void GsPlayerRunsAlongItsFacingJumpsAndFalls()
     {
         GS.Player player = null;
