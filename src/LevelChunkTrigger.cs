@@ -36,9 +36,9 @@ public class LevelChunkTrigger : MonoBehaviour {
         {
 			if (other.tag == "LevelTile") 
 			{
-				// The tag sits on the tile root, which is the pooled object, so the collider's
-				// parent is passed here.
-				m_lvlTiler.RemoveLevelItem(other.gameObject.transform.parent.gameObject);
+				// The pooled object is the tile root, a child of the tiler: a tagged root is passed
+				// itself, a tagged collider under it passes its parent.
+				m_lvlTiler.RemoveLevelItem(other.transform.parent == m_lvlTiler.transform ? other.gameObject : other.gameObject.transform.parent.gameObject);
 			}     
         }
         else

@@ -160,8 +160,9 @@ public class LevelTiler : MonoBehaviour, ILevelTilerSpawnSequence
         {
             lastSpawnedItem = spawnItem;
             levelObj.transform.parent = gameObject.transform;
-            // Only the forward axis is set, so each prefab keeps its own height and side offset.
-            levelObj.transform.position = new Vector3(Spawnpos.x, levelObj.transform.position.y, levelObj.transform.position.z);
+            // The spawn point gives x and, along z, the forward z; each prefab keeps its own height
+            // and, along x, its own side offset.
+            levelObj.transform.position = new Vector3(Spawnpos.x, levelObj.transform.position.y, SpawnXAxis ? levelObj.transform.position.z : Spawnpos.z);
             levelObj.SetActive(true);
             levelObj.tag = "LevelTile";
             // The spawn point moves after placing, so it always marks where the next tile will go.
