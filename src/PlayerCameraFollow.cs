@@ -21,6 +21,7 @@ public class PlayerCameraFollow : MonoBehaviour
     /// shake of 1 lasts about 0.5 s.
     /// </summary>
     private float shake;
+    private Vector3 shakeOffset;
     enum CAMERA_STATE
     {
         NORMAL, MOVING_IN, MOVING_OUT, MOVED_IN, MOVED_OUT, MOVE_INTO_NORMAL, MOVE_OUTTO_NORMAL
@@ -64,14 +65,6 @@ public class PlayerCameraFollow : MonoBehaviour
     void Start()
     {
         Init();
-
-        if (SingleTon<EventManager>.Instance)
-        {
-            SingleTon<EventManager>.Instance.RegisterEvent(EventManager.eGameEvents.InputSwipeUp, MoveCameraFar);
-            SingleTon<EventManager>.Instance.RegisterEvent(EventManager.eGameEvents.InputSwipeDown, MoveCameraClose);
-            SingleTon<EventManager>.Instance.RegisterEvent(EventManager.eGameEvents.PlayerDied, KillCameraMovement);
-            SingleTon<EventManager>.Instance.RegisterEvent(EventManager.eGameEvents.PlayerCollided, ShakeNow);
-        }
 
         fov = UnityEngine.Camera.main.fieldOfView;
 
@@ -123,6 +116,15 @@ public class PlayerCameraFollow : MonoBehaviour
 
     void OnEnable()
     {
+        // Added on each enable, as OnDisable removes them.
+        if (SingleTon<EventManager>.Instance)
+        {
+            SingleTon<EventManager>.Instance.RegisterEvent(EventManager.eGameEvents.InputSwipeUp, MoveCameraFar);
+            SingleTon<EventManager>.Instance.RegisterEvent(EventManager.eGameEvents.InputSwipeDown, MoveCameraClose);
+            SingleTon<EventManager>.Instance.RegisterEvent(EventManager.eGameEvents.PlayerDied, KillCameraMovement);
+            SingleTon<EventManager>.Instance.RegisterEvent(EventManager.eGameEvents.PlayerCollided, ShakeNow);
+        }
+
         GameManager.OnStartGameEvent += OnGameStartEvent;
         PowerupsHUD.OnPowerUsing += OnPowerupStart;
         PowerupsHUD.OnPowerConsumed += OnPowerupEnd;
@@ -169,9 +171,9 @@ public class PlayerCameraFollow : MonoBehaviour
             if (IsSpectatorCamEnabled())
             {
                 SpectatorCamPosition(target.transform.position);
-                // Spectating ends once the camera is within 0.1 of the target, and normal
-                // following takes over.
-                if (Vector3.Distance(transform.position, target.transform.position) < 0.1f)
+                // Spectating ends once the camera is within 0.1 of the target along x (it keeps
+                // its height offset and depth), and normal following takes over.
+                if (System.Math.Abs(transform.position.x - target.transform.position.x) < 0.1f)
                 {
                     isSpectator = false;
                 }
@@ -240,11 +242,13 @@ public class PlayerCameraFollow : MonoBehaviour
 
     void ShakeCamera()
     {
+        // The last frame's random offset is taken back first, so a shake leaves no drift behind.
+        transform.position -= shakeOffset;
+        shakeOffset = Vector3.zero;
         if (shake > 0)
         {
-            // Offsets are random each frame and never undone, so the follow lerp pulls the camera
-            // back afterwards.
-            transform.position += Random.insideUnitSphere * shakeAmount;
+            shakeOffset = Random.insideUnitSphere * shakeAmount;
+            transform.position += shakeOffset;
             shake -= Time.deltaTime * decreaseFactor;
         }
         else

@@ -50,11 +50,11 @@ public class PlayerControls : MonoBehaviour
     };
 
     /// <summary> Called when awoken </summary>
-    private void OnAwake()
+    private void Awake()
     {
-        // Unity never calls OnAwake by itself, so RegisterEvent makes the dictionary lazily
-        // instead.
-        controlEventDict = new Dictionary<Swipe, ScreenControlEvents>();
+        // A listener awake before this one may already have made the dictionary in RegisterEvent.
+        if (controlEventDict == null)
+            controlEventDict = new Dictionary<Swipe, ScreenControlEvents>();
     }
 
     /// <summary> Called every frame </summary>
@@ -119,7 +119,6 @@ public class PlayerControls : MonoBehaviour
     /// <param name="listener"> Event handler </param>
     public void DeRegisterEvent(Swipe events, ScreenControlEvents listener)
     {
-        // Throws if nothing has been registered yet, because the dictionary is still null.
         if (!controlEventDict.ContainsKey(events))
         {
             return;
@@ -230,18 +229,18 @@ public class PlayerControls : MonoBehaviour
             return;
         }
 
-        // The vector is normalized, so |x| < 1 holds for any move with a vertical part. Up and
-        // Down therefore win over Left and Right except on a perfectly flat swipe.
+        // The vector is normalized: a swipe within 60 degrees of vertical (|y| at least 0.5) is Up
+        // or Down, a flatter one Left or Right.
         currentSwipe.Normalize();
 
         //Up Swipe
-        if (currentSwipe.y > 0 && currentSwipe.x > -1.0f && currentSwipe.x < 1.0f)
+        if (currentSwipe.y >= 0.5f && currentSwipe.x > -1.0f && currentSwipe.x < 1.0f)
         {
             swipeDirection = Swipe.Up;
         }
 
         //Down Swipe
-        else if (currentSwipe.y < 0 && currentSwipe.x > -1.0f && currentSwipe.x < 1.0f)
+        else if (currentSwipe.y <= -0.5f && currentSwipe.x > -1.0f && currentSwipe.x < 1.0f)
         {
             swipeDirection = Swipe.Down;
         }

@@ -386,15 +386,17 @@ public class PlayerMovement : MonoBehaviour
     }
 
     /// <summary>
-    /// Release always restores full height and lowers the player by half the default height, even
-    /// if no flight was active, and ChangeState ignores DoubleJumping unless the state is
-    /// DoubleJump or Flying.
+    /// Release restores full height and lowers the player by half the default height only when it
+    /// ends a flight, and ChangeState ignores DoubleJumping unless the state is DoubleJump or
+    /// Flying.
     /// </summary>
     void OnLongTouchRelease(params object[] args)
     {
+        bool wasFlying = activeState == PLAYERSTATE.Flying;
         ChangeState(PLAYERSTATE.DoubleJumping);
         SingleTon<EventManager>.Instance.TriggerEvent(EventManager.eGameEvents.InputTapHoldRelease);
-        StandBackToNormal();
+        if (wasFlying)
+            StandBackToNormal();
     }
 
     /// <summary>
@@ -673,7 +675,7 @@ public class PlayerMovement : MonoBehaviour
                     this.previousState = activeState;
                     this.activeState = newstate;
                 }
-                else if (characterController.isGrounded)
+                else if (characterController.isGrounded && !invincible && this.activeState != PLAYERSTATE.Dead && this.activeState != PLAYERSTATE.Sliding)
                 {
                     this.previousState = activeState;
                     this.activeState = newstate;
@@ -895,11 +897,13 @@ public class PlayerMovement : MonoBehaviour
 
             case HUD.EPowerUpHud.POWERUPINVINCIBLE:
                 // Layers 14 and 11 stop colliding while invincible, speed doubles and the player
-                // is snapped to the start height. OnPowerupEnd halves the speed, so a speed change
-                // by UpdatePlayerSpeedDifficulty in between is halved rather than restored.
+                // is snapped to the start height with no vertical speed, as gravity is off.
+                // OnPowerupEnd halves the speed, so a speed change by UpdatePlayerSpeedDifficulty
+                // in between is halved rather than restored.
                 Physics.IgnoreLayerCollision(14, 11, true);
                 movingSpeed = movingSpeed * 2;
                 transform.position = new Vector3(transform.position.x, startPosition.y, transform.position.z);
+                moveDirection.y = 0;
                 invincible = true;
 
                 break;
@@ -955,9 +959,12 @@ public class PlayerMovement : MonoBehaviour
     void OnControllerColliderHit(ControllerColliderHit hit)
     {
         // Hitting an obstacle while Jumping goes back to Run, so landing on or touching it in the
-        // air does not block; otherwise it is treated as a frontal hit.
+        // air does not block; one centred below the feet is run on; otherwise it is treated as a
+        // frontal hit.
         if (hit.gameObject.tag == "Obstacles")
         {
+            if (hit.gameObject.transform.position.y < transform.position.y - characterController.height / 2)
+                return;
             if (activeState == PLAYERSTATE.Jumping)
             {
                 ChangeState(PLAYERSTATE.Run);

@@ -153,15 +153,16 @@ public class SwipeControlY : MonoBehaviour {
                             }
                             mouseStartArea = 0;
                         }
-                        for (int i = 1; i < prevSmoothValue.Length; i++) prevSmoothValue[i] = prevSmoothValue[i - 1];
+                        for (int i = prevSmoothValue.Length - 1; i > 0; i--) prevSmoothValue[i] = prevSmoothValue[i - 1];
                         prevSmoothValue[0] = smoothValue;
                     }
                 }
                 foreach (Touch touch in Input.touches) {
+                    // fingerStartArea has 5 slots indexed by fingerId; later fingers are ignored.
+                    if (touch.fingerId >= fingerStartArea.Length) continue;
                     pos = new Vector3(touch.position.x, Screen.height - touch.position.y, 0);
 					tPos = matrix.inverse.MultiplyPoint3x4(pos);
                     if ((touch.phase == TouchPhase.Began) && (mouseRect.Contains(tPos))) {
-                        // fingerStartArea has 5 slots indexed by fingerId.
                         fingerStartArea[touch.fingerId] = 1;
                     }
                     if (fingerStartArea[touch.fingerId] == 1) {
@@ -182,7 +183,7 @@ public class SwipeControlY : MonoBehaviour {
                                 if (currentValue < 0) currentValue = 0;
                             }
                         }
-                        for (int i = 1; i < prevSmoothValue.Length; i++) prevSmoothValue[i] = prevSmoothValue[i - 1];
+                        for (int i = prevSmoothValue.Length - 1; i > 0; i--) prevSmoothValue[i] = prevSmoothValue[i - 1];
                         prevSmoothValue[0] = smoothValue;
                     }
                     // Clears the flag, so a later touch with the same id must start inside

@@ -27,14 +27,15 @@ public class TutorialCheckpoint : MonoBehaviour {
     }
 
     /// <summary>
-    /// The stored PlayerMovement is what the input handlers later re-enable, so it must come from
-    /// this same trigger entry.
+    /// The stored PlayerMovement is what the input handlers later re-enable, so it comes from the
+    /// runner's entry; another collider entering leaves it as it is.
     /// </summary>
     void OnTriggerEnter(Collider collider) {
 
-        movement = collider.gameObject.GetComponent<PlayerMovement>();
+        PlayerMovement entered = collider.gameObject.GetComponent<PlayerMovement>();
 
-        if (movement) {
+        if (entered) {
+            movement = entered;
             switch(type) {
                 case CHECKPOINT_TYPE.SWIPE:
                     manager.NextInstruction();

@@ -77,10 +77,11 @@ public class WidgetTests : ComponentTest
         SwipeControlY swipe = null;
         Load("Selector", () => swipe = Add<SwipeControlY>(Obj("Selector"), "partWidth", 100f, "maxValue", 4, "mouseRect", new Rect(0, 0, 1280, 720)));
         Do("wait 0.3");
+        // A quick drag of 2.4 parts flicks on to the next index.
         Do("swipe down");
-        Assert.Equal(2, swipe.currentValue);
+        Assert.Equal(3, swipe.currentValue);
         Do("wait 2");
-        Assert.Equal(2f, swipe.smoothValue, 1);
+        Assert.Equal(3f, swipe.smoothValue, 1);
         Do("swipe up");
         Assert.Equal(0, swipe.currentValue);
     }

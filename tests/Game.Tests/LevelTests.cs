@@ -209,6 +209,28 @@ public class LevelTests : GameTest
         Assert.Equal("Sliding", State());
         Do("wait 0.2");
         Assert.Equal("Run", State());
+        // A long touch let go in a slide flies not, so the slide keeps its low height.
+        Do("swipe down");
+        Do("hold 0.4");
+        Assert.Equal(1f, Runner.GetComponent<CharacterController>().height);
+    }
+
+    [Fact]
+    public void RunningOnAnObstaclesTopIsNoHitAndAShakeLeavesTheCameraInPlace()
+    {
+        Run("Flat");
+        var ledge = new GameObject("Ledge") { tag = "Obstacles", layer = Scenes.ObstacleLayer };
+        ledge.transform.position = new Vector3(14f, -0.25f, 0f);
+        ledge.AddComponent<BoxCollider>().size = new Vector3(20f, 0.5f, 4f);
+        int hits = 0;
+        SingleTon<EventManager>.Instance.RegisterEvent(EventManager.eGameEvents.ObstacleHit, args => hits++);
+        SingleTon<EventManager>.Instance.TriggerEvent(EventManager.eGameEvents.PlayerCollided);
+        Do("wait 3");
+        Assert.True(Runner.transform.position.x > 19f);
+        Assert.Equal(0, hits);
+        Transform cam = GameObject.Find("Main Camera").transform;
+        Assert.Equal(3f, cam.position.y, 3);
+        Assert.Equal(-10f, cam.position.z, 3);
     }
 
     [Fact]
@@ -216,12 +238,15 @@ public class LevelTests : GameTest
     {
         var seen = new List<PlayerControls.Swipe>();
         var controls = new GameObject("Controls").AddComponent<PlayerControls>();
-        foreach (PlayerControls.Swipe s in new[] { PlayerControls.Swipe.Up, PlayerControls.Swipe.Down, PlayerControls.Swipe.LongTapStart, PlayerControls.Swipe.TapHold, PlayerControls.Swipe.LongTapRelease })
+        controls.DeRegisterEvent(PlayerControls.Swipe.Up, args => seen.Add(PlayerControls.Swipe.None));
+        foreach (PlayerControls.Swipe s in new[] { PlayerControls.Swipe.Up, PlayerControls.Swipe.Down, PlayerControls.Swipe.Right, PlayerControls.Swipe.LongTapStart, PlayerControls.Swipe.TapHold, PlayerControls.Swipe.LongTapRelease })
             controls.RegisterEvent(s, args => seen.Add(s));
         Program.Swipe(1);
         Program.Swipe(-1);
+        Touch Finger(TouchPhase phase, float x, float y) { return new Touch { fingerId = 0, phase = phase, position = new Vector2(x, y) }; }
+        Host.QueueTouches(new[] { Finger(TouchPhase.Began, 640, 360) }, new[] { Finger(TouchPhase.Ended, 840, 400) });
         Host.Run(0.5f);
-        Assert.Equal(new[] { PlayerControls.Swipe.Up, PlayerControls.Swipe.Down }, seen);
+        Assert.Equal(new[] { PlayerControls.Swipe.Up, PlayerControls.Swipe.Down, PlayerControls.Swipe.Right }, seen);
 
         seen.Clear();
         Program.Hold(0.1f);
@@ -233,6 +258,29 @@ public class LevelTests : GameTest
         Assert.Equal(PlayerControls.Swipe.LongTapRelease, seen.Last());
         Assert.Single(seen, PlayerControls.Swipe.LongTapStart);
         Assert.InRange(seen.Count(s => s == PlayerControls.Swipe.TapHold), 20, 25);
+    }
+
+    [Fact]
+    public void TilerLaysTilesEndToEndAlongZAndTakesBackATileLeavingTheTrigger()
+    {
+        GameObject Tile(string name)
+        {
+            var tile = new GameObject(name) { tag = "LevelTile" };
+            tile.AddComponent<BoxCollider>().isTrigger = true;
+            return Host.Prefab(tile);
+        }
+        var tiler = Scenes.Add<LevelTiler>(new GameObject("LevelTiler"), "PrefabReffs", new[] { Tile("A"), Tile("B") }, "m_Length", 30f);
+        tiler.InitTiler();
+        GameObject first = tiler.GetSpawnedItems()[0];
+        Assert.Equal(new[] { 0f, 30f, 60f }, tiler.GetSpawnedItems().Select(t => t.transform.position.z));
+        var trigger = new GameObject("LevelChunkTrigger");
+        trigger.AddComponent<BoxCollider>().isTrigger = true;
+        Scenes.Add<LevelChunkTrigger>(trigger, "m_lvlTiler", tiler);
+        Host.Frame();
+        trigger.transform.position = new Vector3(0f, 0f, 100f);
+        Host.Frame();
+        Assert.DoesNotContain(first, tiler.GetSpawnedItems());
+        Assert.Equal(90f, tiler.GetSpawnedItems().Last().transform.position.z);
     }
 
     [Fact]

@@ -65,6 +65,16 @@ public class PowerUpTests : GameTest
     }
 
     [Fact]
+    public void InvincibleStartedInAJumpRunsAtTheStartHeight()
+    {
+        Run("Flat");
+        Do("swipe up");
+        Do("click InivinciblePower");
+        Do("wait 2");
+        Assert.Equal(1f, Runner.transform.position.y, 2);
+    }
+
+    [Fact]
     public void MultiplierSpendsOneAndTheButtonHidesAtZero()
     {
         Run("Flat", () =>

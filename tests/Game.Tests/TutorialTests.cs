@@ -64,6 +64,10 @@ public class TutorialTests : GameTest
         Do("swipe up");
         Do("hold 1");
         Assert.False(movement.enabled);
+        // Another collider passing the waiting checkpoint leaves the runner to the move.
+        var crate = new GameObject("Crate");
+        crate.AddComponent<BoxCollider>().isTrigger = true;
+        crate.transform.position = new Vector3(10f, 1f, 0f);
         Do("swipe down");
         Assert.True(movement.enabled);
         Do("wait 3");
