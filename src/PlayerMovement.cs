@@ -959,11 +959,11 @@ public class PlayerMovement : MonoBehaviour
     void OnControllerColliderHit(ControllerColliderHit hit)
     {
         // Hitting an obstacle while Jumping goes back to Run, so landing on or touching it in the
-        // air does not block; one centred below the feet is run on; otherwise it is treated as a
-        // frontal hit.
+        // air does not block; one stood on (touched from above) is run on; otherwise it is treated
+        // as a frontal hit.
         if (hit.gameObject.tag == "Obstacles")
         {
-            if (hit.gameObject.transform.position.y < transform.position.y - characterController.height / 2)
+            if (hit.normal.y > 0.5f)
                 return;
             if (activeState == PLAYERSTATE.Jumping)
             {

@@ -59,6 +59,7 @@ namespace UnityEngine
                 if (!c.isTrigger && !Physics.Ignored(this, c))
                     solids.Add(c);
             List<Collider> touched = new List<Collider>();
+            Dictionary<Collider, Vector3> normals = new Dictionary<Collider, Vector3>();
             Vector3 start = transform.position;
             Bounds start0 = bounds;
             foreach (Collider s in solids)
@@ -76,6 +77,8 @@ namespace UnityEngine
                 }
                 transform.position = Set(transform.position, axis, transform.position[axis] + push);
                 flags |= axis != 1 ? CollisionFlags.Sides : push > 0f ? CollisionFlags.Below : CollisionFlags.Above;
+                foreach (Collider s in touched)
+                    normals[s] = Set(Vector3.zero, axis, Math.Sign(push));
             }
             for (int axis = 0; axis < 3; axis++)
             {
@@ -95,6 +98,7 @@ namespace UnityEngine
                         continue;
                     d = d > 0f ? Math.Min(d, b.min[axis] - from.max[axis]) : Math.Max(d, b.max[axis] - from.min[axis]);
                     flags |= axis != 1 ? CollisionFlags.Sides : motion.y < 0f ? CollisionFlags.Below : CollisionFlags.Above;
+                    normals[s] = Set(Vector3.zero, axis, -Math.Sign(motion[axis]));
                     if (!touched.Contains(s))
                         touched.Add(s);
                 }
@@ -104,7 +108,7 @@ namespace UnityEngine
             velocity = Time.deltaTime > 0f ? (transform.position - start) / Time.deltaTime : Vector3.zero;
             foreach (Collider s in touched)
                 if (this && s)
-                    gameObject.SendMessage("OnControllerColliderHit", new ControllerColliderHit(s), SendMessageOptions.DontRequireReceiver);
+                    gameObject.SendMessage("OnControllerColliderHit", new ControllerColliderHit(s, normals[s]), SendMessageOptions.DontRequireReceiver);
             if (this)
                 Physics.Triggers(new HashSet<Collider>(gameObject.GetComponentsInChildren<Collider>()));
             return flags;
@@ -118,9 +122,11 @@ namespace UnityEngine
 
     public class ControllerColliderHit
     {
-        internal ControllerColliderHit(Collider c) { collider = c; }
+        internal ControllerColliderHit(Collider c, Vector3 n) { collider = c; normal = n; }
         public Collider collider { get; private set; }
         public GameObject gameObject { get { return collider.gameObject; } }
+        /// <summary>The side of the collider touched: up when it was stood on.</summary>
+        public Vector3 normal { get; private set; }
     }
 
     public class Collision
