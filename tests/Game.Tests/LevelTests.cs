@@ -209,7 +209,7 @@ public class LevelTests : GameTest
         Assert.Equal("Sliding", State());
         Do("wait 0.2");
         Assert.Equal("Run", State());
-        // A long touch let go in a slide flies not, so the slide keeps its low height.
+        // A long touch let go in a slide does not fly, so the slide keeps its low height.
         Do("swipe down");
         Do("hold 0.4");
         Assert.Equal(1f, Runner.GetComponent<CharacterController>().height);
