@@ -54,7 +54,7 @@ public class PlayerCameraFollow : MonoBehaviour
     float fChangeTargetSpeed = 3f;
     float newoffsetx;
 
-    private int tutorialActive = 0;
+    private int tutorialPlayed = 0;
 
     private float maxSpeed;
     private float initialSpeed;
@@ -87,7 +87,7 @@ public class PlayerCameraFollow : MonoBehaviour
             }
         }
 
-        tutorialActive = PlayerPrefs.GetInt("TutorialPlayed");
+        tutorialPlayed = PlayerPrefs.GetInt("TutorialPlayed");
     }
 
     void Init()
@@ -194,7 +194,7 @@ public class PlayerCameraFollow : MonoBehaviour
     void SinglePlayerCamMovement()
     {
         // Smooth camera movement
-        if (tutorialActive != 1)
+        if (tutorialPlayed != 1)
         {
             destination = target.transform.position;
             destination.z = transform.position.z;

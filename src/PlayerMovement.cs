@@ -53,7 +53,7 @@ public class PlayerMovement : MonoBehaviour
     private bool isStartRace = false;
     private bool invincible = false;
 
-    private int tutorial;
+    private int tutorialPlayed;
     private Vector3 pausePosition;
     #endregion
 
@@ -140,7 +140,7 @@ public class PlayerMovement : MonoBehaviour
             gameMgr.UpdateHudPowerMeter(currentFlyTime / flyTime);
         }
 
-        tutorial = PlayerPrefs.GetInt("TutorialPlayed");
+        tutorialPlayed = PlayerPrefs.GetInt("TutorialPlayed");
 
         // Starting as grounded lets the first CheckGround comparison treat the player as standing.
         playerCollisionState = CollisionFlags.CollidedBelow;
@@ -272,7 +272,7 @@ public class PlayerMovement : MonoBehaviour
             }
             else
             {
-                if (this.tutorial == 1)
+                if (this.tutorialPlayed == 1)
                 {
                     ChangeState(PLAYERSTATE.DeadStart);
                 }
