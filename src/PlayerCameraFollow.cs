@@ -222,7 +222,7 @@ public class PlayerCameraFollow : MonoBehaviour
         // Every 30 s of play raises speed by a sixth of its starting value; after 60 s a start
         // speed of 6 becomes 8.
         difficultyCounter += Time.deltaTime;
-        if (difficultyCounter >= 30)
+        if (difficultyCounter >= GameConst.PlayerDifficultyIncreaseGap)
         {
             IncreaseDifficulty();
         }
