@@ -76,7 +76,7 @@ public class MainMenu : UIScreen
             // The counter rises on every enable, so an interstitial is requested on every third
             // visit, for example the 3rd, 6th and 9th.
             GameManager.AdDisplayChance++;
-            if(GameManager.AdDisplayChance%3==0 && GoogleAds.GetInstance)
+            if(GameManager.AdDisplayChance%GameConst.AdDisplayPossibility==0 && GoogleAds.GetInstance)
             {
                 GoogleAds.GetInstance.RequestInterstitial();
             }
