@@ -26,7 +26,7 @@ public class OneTimeClickButton : MonoBehaviour
     {
         int cur_status = GetStatus();
 
-        if (cur_status == 0)
+        if (cur_status == ButtonStatus.UNCLICKED)
         {
             PlayerPrefs.SetInt(PrefixKey + ID, 1);
             RewardGiven();
@@ -38,6 +38,6 @@ public class OneTimeClickButton : MonoBehaviour
 
     internal int GetStatus()
     {
-        return PlayerPrefs.GetInt(PrefixKey + ID, 0);
+        return PlayerPrefs.GetInt(PrefixKey + ID, ButtonStatus.UNCLICKED);
     }
 }
