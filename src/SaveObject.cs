@@ -12,7 +12,7 @@ public class SaveObject<T>  where T : class, new()
     /// </summary>
     string PrefKey = string.Empty;
     string StoredObj = string.Empty;
-    string strTmp = string.Empty;
+    string json = string.Empty;
 
     /// <summary>
     /// Must be called before Save or GetObj; with an empty key both only log a warning.
@@ -31,8 +31,8 @@ public class SaveObject<T>  where T : class, new()
         if (PrefKey.IsNotNullOrEmpty())
         {
             // Replaces any value stored under the same key.
-            strTmp = JsonWriter.Serialize(obj);
-            PlayerPrefs.SetString(PrefKey, strTmp);
+            json = JsonWriter.Serialize(obj);
+            PlayerPrefs.SetString(PrefKey, json);
                 
         }
         else
@@ -52,10 +52,10 @@ public class SaveObject<T>  where T : class, new()
         T items = null;
         if (PrefKey.IsNotNullOrEmpty())
         {
-            strTmp = PlayerPrefs.GetString(PrefKey, string.Empty);
-            if (strTmp.IsNotNullOrEmpty())
+            json = PlayerPrefs.GetString(PrefKey, string.Empty);
+            if (json.IsNotNullOrEmpty())
             {
-                items = JsonReader.Deserialize<T>(strTmp);
+                items = JsonReader.Deserialize<T>(json);
             }
             else
             {
