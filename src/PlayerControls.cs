@@ -131,21 +131,21 @@ public class PlayerControls : MonoBehaviour
     /// <param name="args">  This parameter can be zero. This refers to arguments pass into required function </param>
     private void TriggerEvent(Swipe events, params object[] args)
     {
-        string str = events.ToString();
+        string eventName = events.ToString();
 
         foreach (var item in controlEventDict)
         {
         }
 
-        ScreenControlEvents tmpDelegate;
+        ScreenControlEvents listeners;
         // A key whose listeners were all removed holds null, and this gives a warning instead of a
         // call.
-        if (controlEventDict.TryGetValue(events, out tmpDelegate))
+        if (controlEventDict.TryGetValue(events, out listeners))
         {
-            if (tmpDelegate != null)
-                tmpDelegate(args);
+            if (listeners != null)
+                listeners(args);
             else
-                DebugUtils.LogWarning("Could not trigger event: " + str);
+                DebugUtils.LogWarning("Could not trigger event: " + eventName);
         }
     }
 
