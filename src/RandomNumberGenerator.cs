@@ -26,11 +26,11 @@ public class RandomNumberGenerator
         // Scales a draw in [0,1) to the weight total, then subtracts weights until it reaches
         // zero. With 1,2,3,1 (sum 7), a draw of 0.5 gives 3.5: after 1 and 2 it is 0.5, after 3 it
         // is -2.5, so index 2.
-        double index = randUniformPositive() * weightSum;
+        double draw = randUniformPositive() * weightSum;
         for (int i = 0; i < weight.Length; ++i)
         {
-            index -= weight[i];
-            if (index <= 0)
+            draw -= weight[i];
+            if (draw <= 0)
             {
                 return i;
             }
