@@ -159,8 +159,7 @@ public class RandomReward : UIScreen
         // Get the probability array from the reward List
         float[] arProb = lstRewards.Select(p => p.Probability).ToArray();
         // roulette selection to get the index
-        int index = RandomNumberGenerator.RouletteSelect(arProb);
-        return index;
+        return RandomNumberGenerator.RouletteSelect(arProb);
     }
 
     #endregion PUBLIC_METHODS
