@@ -64,10 +64,10 @@ public class StoreScreen : UIScreen
             // IF NOT INIT... error massage displayed now
             if (layoutParent)
             {
-                RectTransform rk = layoutParent.GetComponent<RectTransform>();
-                if (rk)
+                RectTransform layoutRect = layoutParent.GetComponent<RectTransform>();
+                if (layoutRect)
                 {
-                    rk.sizeDelta = new Vector2(3.0f, 0.25f);
+                    layoutRect.sizeDelta = new Vector2(3.0f, 0.25f);
                 }
             }
             // deactivate all object in store ... error message is there now.
@@ -83,8 +83,8 @@ public class StoreScreen : UIScreen
         {
             if (layoutParent)
             {
-                RectTransform rk = layoutParent.GetComponent<RectTransform>();
-                if (rk)
+                RectTransform layoutRect = layoutParent.GetComponent<RectTransform>();
+                if (layoutRect)
                 {
                 }
             }
