@@ -83,26 +83,26 @@ public class TutorialManager : MonoBehaviour {
     /// Broadcast to all checkpoints; each one decides whether it is the one waiting.
     /// </summary>
     void OnSwipeUp(params object[] args) {
-        for(int a = 0; a < checkpoints.Length; a++)
-            checkpoints[a].OnSwipeUp();
+        for(int i = 0; i < checkpoints.Length; i++)
+            checkpoints[i].OnSwipeUp();
     }
     void OnSwipeDown(params object[] args) {
-        for(int a = 0; a < checkpoints.Length; a++)
-            checkpoints[a].OnSwipeDown();
+        for(int i = 0; i < checkpoints.Length; i++)
+            checkpoints[i].OnSwipeDown();
     }
 
     void OnTouchHold(params object[] args) {
-        for(int a = 0; a < checkpoints.Length; a++)
-            checkpoints[a].OnTouchHold();
+        for(int i = 0; i < checkpoints.Length; i++)
+            checkpoints[i].OnTouchHold();
     }
 
     void OnLongTouchRelease(params object[] args) {
-        for(int a = 0; a < checkpoints.Length; a++)
-            checkpoints[a].OnLongTouchRelease();
+        for(int i = 0; i < checkpoints.Length; i++)
+            checkpoints[i].OnLongTouchRelease();
     }
 
     void OnLongTouchStart(params object[] args) {
-        for(int a = 0; a < checkpoints.Length; a++)
-            checkpoints[a].OnLongTouchStart();
+        for(int i = 0; i < checkpoints.Length; i++)
+            checkpoints[i].OnLongTouchStart();
     }
 }
