@@ -18,7 +18,7 @@ public class SpectatorCameraControl : MonoBehaviour {
 		if( spectate )
 		{
 			// Only x follows the slider; the main camera keeps its y and z.
-			PlayerCameraFollow pcf = Camera.main.gameObject.GetComponent<PlayerCameraFollow>() as PlayerCameraFollow;
+			PlayerCameraFollow pcf = Camera.main.gameObject.GetComponent<PlayerCameraFollow>();
 			pcf.EnableSpectatorCam(true);
 			pcf.gameObject.transform.position = new Vector3(ConvertToWorldPosition(camTracker.value),
 			                                                pcf.gameObject.transform.position.y,
