@@ -33,7 +33,6 @@ public class SpectatorCameraControl : MonoBehaviour {
 	float ConvertToWorldPosition(float value)
 	{
 		float total = rightEdge.transform.position.x - leftEdge.transform.position.x;
-		float wPos = leftEdge.transform.position.x + total * value;
-		return wPos;
+		return leftEdge.transform.position.x + total * value;
 	}
 }
