@@ -54,7 +54,7 @@ public class PlayerCameraFollow : MonoBehaviour
     float fChangeTargetSpeed = 3f;
     float newoffsetx;
 
-    private int tutorialActive = 0;
+    private int tutorialPlayed = 0;
 
     private float maxSpeed;
     private float initialSpeed;
@@ -87,7 +87,7 @@ public class PlayerCameraFollow : MonoBehaviour
             }
         }
 
-        tutorialActive = PlayerPrefs.GetInt("TutorialPlayed");
+        tutorialPlayed = PlayerPrefs.GetInt("TutorialPlayed");
     }
 
     void Init()
@@ -194,7 +194,7 @@ public class PlayerCameraFollow : MonoBehaviour
     void SinglePlayerCamMovement()
     {
         // Smooth camera movement
-        if (tutorialActive != 1)
+        if (tutorialPlayed != 1)
         {
             destination = target.transform.position;
             destination.z = transform.position.z;
@@ -222,7 +222,7 @@ public class PlayerCameraFollow : MonoBehaviour
         // Every 30 s of play raises speed by a sixth of its starting value; after 60 s a start
         // speed of 6 becomes 8.
         difficultyCounter += Time.deltaTime;
-        if (difficultyCounter >= 30)
+        if (difficultyCounter >= GameConst.PlayerDifficultyIncreaseGap)
         {
             IncreaseDifficulty();
         }
