@@ -425,7 +425,7 @@ public class PlayerCameraFollow : MonoBehaviour
     public void KillCameraMovement(params object[] args)
     {
         isMoving = false;
-        // Zeroing the run vector stops the tutorial-style forward movement too.
+        // Zeroing the run vector also stops the forward run the camera makes once the tutorial is played.
         moveUnitsPerSecond = new Vector3();
     }
 
