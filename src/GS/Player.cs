@@ -256,11 +256,11 @@ namespace GS {
 			
 			AllTimers();
 			
-			Vector3 fwd 		= transform.TransformDirection(Vector3.down);
+			Vector3 down 		= transform.TransformDirection(Vector3.down);
 			RaycastHit hit; 
 			// Shadow follows ground up to 10 units below, lifted 0.1 to avoid z-fighting; beyond
 			// that it stays where it was.
-			if (Physics.Raycast(transform.position, fwd, out hit, 10.0f))
+			if (Physics.Raycast(transform.position, down, out hit, 10.0f))
 			{
 				_blobShadow.transform.position = new Vector3(hit.point.x, hit.point.y+0.1f, hit.point.z);
 			}
@@ -269,9 +269,9 @@ namespace GS {
 		}
 
 		void CheckForMovingPlatform(){
-			Vector3 fwd 		= transform.TransformDirection(Vector3.down);
+			Vector3 down 		= transform.TransformDirection(Vector3.down);
 			RaycastHit hit; 
-			if (Physics.Raycast(transform.position, fwd, out hit))
+			if (Physics.Raycast(transform.position, down, out hit))
 			{
 				if(hit.collider.gameObject.tag == "MovingPlatform"){
 					// Reparents the grandparent, not the player itself, so the whole rig rides the
