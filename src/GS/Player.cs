@@ -220,7 +220,7 @@ namespace GS {
 			movedist *= Time.deltaTime;
 			
 			
-			CharacterController controller = GetComponent< CharacterController >() as CharacterController;
+			CharacterController controller = GetComponent< CharacterController >();
 			_collisionFlags = controller.Move( movedist );
 			// Pins the player to z = 1 so the runner stays on the 2D lane after collisions.
 			controller.transform.position = new Vector3(controller.transform.position.x, controller.transform.position.y, 1);
