@@ -409,7 +409,7 @@ namespace GS {
 		
 		public bool IsGrounded () {
 			// Bit value 4 is CollisionFlags.Below, set when the last Move touched ground.
-			return ((int)_collisionFlags & 4) != 0;
+			return (_collisionFlags & CollisionFlags.CollidedBelow) != 0;
 		}
 		
 		public StateMachine GetPlayerStateMachine()
