@@ -27,8 +27,8 @@ namespace Privador
         /// capped at 3.
         /// </summary>
         private const int MinOpponents = 1;
-        private List<Invitation> inviterIds = new List<Invitation>(); 
-        private string inviterId = string.Empty;
+        private List<Invitation> invitations = new List<Invitation>(); 
+        private string latestInvitationId = string.Empty;
         /// <summary>
         /// This flag stops Authenticate from starting a second sign-in while the first callback is
         /// still pending.
@@ -43,8 +43,8 @@ namespace Privador
 
         private GPGMultiplayerHandler()
         {
-            inviterIds = new List<Invitation>();
-            inviterIds.Clear();
+            invitations = new List<Invitation>();
+            invitations.Clear();
             eGameState = EMultiplayerSetupState.Idle;
         }
 
@@ -222,11 +222,11 @@ namespace Privador
 
         static void OnInvitationRecieved(Invitation invitation, bool shouldAutoAccept)
         {
-            GetInstance.inviterIds.Add(invitation);
+            GetInstance.invitations.Add(invitation);
 
             // Only the latest invitation id is kept for accept and decline. Earlier ones stay only
-            // in inviterIds.
-            GetInstance.inviterId = invitation.InvitationId;
+            // in invitations.
+            GetInstance.latestInvitationId = invitation.InvitationId;
 
             GetInstance.ChangeGameState(EMultiplayerSetupState.SettingUp);
             MultiplayerEventManager.GetInstance().OnInvitationRecieved(invitation.Inviter.DisplayName);
@@ -347,11 +347,11 @@ namespace Privador
         /// </summary>
         public static void AcceptInvitation()
         {
-            DebugUtils.Log ("Accepted Invitation of id  : " + GetInstance.inviterId, PrintStyle.TAG, DebugCategory.ALL);
+            DebugUtils.Log ("Accepted Invitation of id  : " + GetInstance.latestInvitationId, PrintStyle.TAG, DebugCategory.ALL);
 
             // This accepts the most recently received invitation. If none has arrived, the id is
             // an empty string.
-            GetInstance.AcceptInvitation(GetInstance.inviterId);
+            GetInstance.AcceptInvitation(GetInstance.latestInvitationId);
         }
 
 
@@ -360,10 +360,10 @@ namespace Privador
         /// </summary>
         public static void DeclineInvitation()
         {
-            DebugUtils.Log ("Declined Invitation of id  : " + GetInstance.inviterId, PrintStyle.TAG, DebugCategory.ALL);
+            DebugUtils.Log ("Declined Invitation of id  : " + GetInstance.latestInvitationId, PrintStyle.TAG, DebugCategory.ALL);
 
             GetInstance.ChangeGameState(EMultiplayerSetupState.SetupFailed);
-            PlayGamesPlatform.Instance.RealTime.DeclineInvitation(GetInstance.inviterId);
+            PlayGamesPlatform.Instance.RealTime.DeclineInvitation(GetInstance.latestInvitationId);
         }
 
 
@@ -492,7 +492,7 @@ namespace Privador
                 case EMultiplayerSetupState.Aborted:
                     // Only Aborted has side effects: it clears stored invitations and notifies
                     // listeners that the room closed.
-                    GetInstance.inviterIds.Clear();
+                    GetInstance.invitations.Clear();
                     MultiplayerEventManager.GetInstance().OnRoomClosed();
                     break;
                 default:
