@@ -77,7 +77,7 @@ namespace Privador.UI
             {
                 if (isLevelUpPrefabCreated == false)
                 {
-                    popUpLevel = Instantiate(levelUpPopUp, transform.position, Quaternion.identity);
+                    popUpLevel = Instantiate(levelUpPopUp, transform.position, Quaternion.identity) as GameObject;
                     popUpLevel.transform.FindChild("Text").GetComponent<Text>().text = textToDisplay;
                     isLevelUpPrefabCreated = true;
                     popUpLevel.transform.SetParent(this.gameObject.transform);
@@ -105,7 +105,7 @@ namespace Privador.UI
                 if (isDamagePrefabCreated == false)
                 {
                     floatingPoints.StartPlayback();
-                    popUpDamage = Instantiate(damagePointsPopUp, damagePoint, Quaternion.identity);
+                    popUpDamage = Instantiate(damagePointsPopUp, damagePoint, Quaternion.identity) as GameObject;
                     popUpDamage.transform.FindChild("DamagePoints/Text").GetComponent<Text>().text = pointsWon.ToString();
                     isDamagePrefabCreated = true;
                     popUpDamage.transform.SetParent(this.gameObject.transform);
