@@ -262,10 +262,10 @@ public class AIPlayer : MonoBehaviour {
 	public void CheckHurdle(Vector3 position, Vector3 size)
 	{
 		// The top of the gap below the hurdle; a runner above it jumps, otherwise it slides.
-		float horizontalWidth = position.y - size.y;
-		Debug.Log("low bound = " + horizontalWidth + "player position : " + transform.position.y);
+		float lowerBound = position.y - size.y;
+		Debug.Log("low bound = " + lowerBound + "player position : " + transform.position.y);
 
-		if(horizontalWidth < transform.position.y)
+		if(lowerBound < transform.position.y)
 		{
 			OnJump();
 		}
