@@ -26,19 +26,19 @@ public class AssetBundleUrlData {
 	/// </summary>
 	public static AssetBundleUrlData Parse(XElement element){
 		var data =  new AssetBundleUrlData();
-		data.link = AbUrlDataManager.Instance.Path + element.Attribute("link").Value.ToString()+ AssetBundles.Utility.GetPlatformName() + "/";
+		data.link = AbUrlDataManager.Instance.Path + element.Attribute("link").Value+ AssetBundles.Utility.GetPlatformName() + "/";
 		if (element.Attribute("scene") != null) {
 			data.scene = element.Attribute("scene").Value.Split(',');
 		}
 		if (element.Attribute("assetname") != null) {
-			data.assetname = element.Attribute("assetname").Value.ToString();
+			data.assetname = element.Attribute("assetname").Value;
 		}
 		if (element.Attribute("extension") != null) {
-			data.extension = element.Attribute("extension").Value.ToString();
+			data.extension = element.Attribute("extension").Value;
 		}
 
 		if (element.Attribute("type") != null) {
-			data.type = element.Attribute("type").Value.ToString();
+			data.type = element.Attribute("type").Value;
 		}
 
 		if (element.Attribute("assets") != null) {
@@ -47,7 +47,7 @@ public class AssetBundleUrlData {
 
 		// int.Parse throws FormatException when the version is not an integer, which aborts the
 		// whole document parse.
-		data.version =  int.Parse(element.Attribute("version").Value.ToString());
+		data.version =  int.Parse(element.Attribute("version").Value);
 		return data;
 	}
 
@@ -196,7 +196,7 @@ public class AbUrlDataManager: MonoBehaviour {
 	bool ParseDocument(string a_text, bool forceRead){
 		XDocument registrationDoc = XDocument.Parse(a_text);
 		DebugUtils.Log(registrationDoc.ToString());
-		var versionNum = registrationDoc.Root.Element("version").Attribute ("latest").Value.ToString();
+		var versionNum = registrationDoc.Root.Element("version").Attribute ("latest").Value;
 		int versionInInt =  int.Parse(versionNum);
 		if (versionInInt != linkDataVersionNum || forceRead) {
 			urlLink.Clear();
