@@ -119,8 +119,7 @@ public class AssetBundleUtil: SingleTon<AssetBundleUtil> {
 	}
 
 	internal AssetBundleUrlData GetEpisodeInfo(string a_EpisodeName){
-		var m_NodeInfo = GetAssetInfo(EBundleTypes.Episode.ToString(), a_EpisodeName);
-		return m_NodeInfo;
+		return GetAssetInfo(EBundleTypes.Episode.ToString(), a_EpisodeName);
 	}
 
 	internal UnityEngine.Object GetAssetFromBundle(string a_EpisodeName, string a_AssetName){
@@ -147,11 +146,11 @@ public class AssetBundleUtil: SingleTon<AssetBundleUtil> {
 			}
 			return;
 		}
-		var m_NodeInfo = GetAssetInfo(a_AssetType, a_EpisodeName);
-		if (m_NodeInfo != null) {
-			var link = m_NodeInfo.GetLink();
+		var nodeInfo = GetAssetInfo(a_AssetType, a_EpisodeName);
+		if (nodeInfo != null) {
+			var link = nodeInfo.GetLink();
 			DebugUtils.Log("going to load this :" + link);
-			StartCoroutine(CachingLoad.Instance.DownloadAndCache(link, m_NodeInfo.version, a_loadBundle, (success, a_wwwObj) => {
+			StartCoroutine(CachingLoad.Instance.DownloadAndCache(link, nodeInfo.version, a_loadBundle, (success, a_wwwObj) => {
 				DebugUtils.Log("link downloaded success :" + success + " :" + link);
 				var www = ((WWW)a_wwwObj);
 				if(finishCallback!=null){
