@@ -23,8 +23,8 @@ public class AutoPositionInCircle : MonoBehaviour
 
             Vector3 pos = new Vector3(x, 0, z) + center;
 
-            Transform childNumber = this.transform.GetChild(i);
-            childNumber.position = pos;
+            Transform child = this.transform.GetChild(i);
+            child.position = pos;
         }
     }
 
