@@ -13,10 +13,10 @@ public static class ListExtension
     /// <summary>
     /// Each element is copied only as deeply as its own Clone goes. A null element throws.
     /// </summary>
-    public static List<T> CloneMe<T>(this List<T> a) where T : ICloneable
+    public static List<T> CloneMe<T>(this List<T> list) where T : ICloneable
     {
         List<T> newList = new List<T>();
-        foreach (T t in a)
+        foreach (T t in list)
         {
             newList.Add((T)t.Clone());
         }
@@ -143,12 +143,12 @@ public static class TransformExtenstions
     public static T FindComponentsInChildren<T>(this GameObject aGo, string a_strGoName) where T : Component
     {
         // Unlike FindInChildren, this also searches inactive objects.
-        T a = (aGo.GetComponentsInChildren<T>(true)).FirstOrDefault(item => item.gameObject.name == a_strGoName);
-        if (a == null)
+        T component = (aGo.GetComponentsInChildren<T>(true)).FirstOrDefault(item => item.gameObject.name == a_strGoName);
+        if (component == null)
         {
             DebugUtils.Log("FindComponentsInChildren::Could not find component in hierarchy name = " + a_strGoName);
         }
-        return a;
+        return component;
     }
 }
 
