@@ -286,7 +286,7 @@ public static class AssemblyExtension
         public static Type[] GetAllSubClasses<T>() where T : class
         {
             Type[] assemblyTypes = Assembly.GetExecutingAssembly().GetTypes();
-            Type[] derivedTypes = assemblyTypes.Cast<Type>().Where(type => type.IsSubclassOf(typeof(T))).ToArray();
+            Type[] derivedTypes = assemblyTypes.Where(type => type.IsSubclassOf(typeof(T))).ToArray();
             return derivedTypes;
         }
     }
