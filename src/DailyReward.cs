@@ -32,7 +32,7 @@ public class DailyReward : MonoBehaviour {
 	/// <returns><c>true</c>, if reward was checked, <c>false</c> otherwise.</returns>
 	public bool CheckReward()
 	{
-		bool m_userQualifies = false;
+		bool userQualifies = false;
 		
 		for (int iRule = 0; iRule < m_Rules.Count; iRule++)
 		{
@@ -40,11 +40,11 @@ public class DailyReward : MonoBehaviour {
 			if (rule != null)
 			{
 				// OR across rules: the user qualifies if any single rule grants a reward.
-				m_userQualifies |= rule.DoesUserGetReward();
+				userQualifies |= rule.DoesUserGetReward();
 			}
 		}		
 		
-		return m_userQualifies;
+		return userQualifies;
 	}
 
 	/// <summary>
@@ -79,16 +79,16 @@ public class DailyReward : MonoBehaviour {
 	/// </summary>
 	public int GetDaysInRow()
 	{
-		int m_iResultValue = 0;
+		int daysInRow = 0;
 		
 		for (int iRule = 0; iRule < m_Rules.Count; iRule++)
 		{
 			var rule = m_Rules[iRule];
 			// Unlike CheckReward, this loop does not skip null rules.
-			m_iResultValue = Mathf.Max(m_iResultValue, rule.GetDaysInRow());
+			daysInRow = Mathf.Max(daysInRow, rule.GetDaysInRow());
 		}		
 		
-		return m_iResultValue;
+		return daysInRow;
 	}
 
 	/// <summary>
