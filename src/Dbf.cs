@@ -123,14 +123,14 @@ public class Dbf<T> : IDbf where T : DbfRecord, new()
         return Load(name, GetAssetPath(name), listener);
     }
 
-    private static Dbf<T> Load(string name, string xml, RecordAddedListener listener = null)
+    private static Dbf<T> Load(string name, string path, RecordAddedListener listener = null)
     {
         // prepare the data container
         Dbf<T> data = new Dbf<T>(name, listener);
         data.Clear();
 
         // read the resource as a dbf xml file
-        if (!DbfXml.Load(xml, data))
+        if (!DbfXml.Load(path, data))
         {
             data.Clear();
 
