@@ -298,13 +298,13 @@ public class FlyingJattMultiplayer : GPGMultiplayer {
 
         foreach (KeyValuePair<string, string> p in participants)
         {
-            NetworkPlayerData temp = new NetworkPlayerData();
+            NetworkPlayerData playerData = new NetworkPlayerData();
             // The participant list is rebuilt from scratch for each room, so stale entries from an
             // earlier room never survive.
-            temp.isMe = p.Key == MyNetworkID;
-            temp.playerName = p.Value;
-            networkPlayerData.Add(p.Key, temp);
-            Debug.Log("Player added in the Game with Name : " + temp.playerName + " :: with id : " + p.Key);
+            playerData.isMe = p.Key == MyNetworkID;
+            playerData.playerName = p.Value;
+            networkPlayerData.Add(p.Key, playerData);
+            Debug.Log("Player added in the Game with Name : " + playerData.playerName + " :: with id : " + p.Key);
         }
 
         // The host cannot build level data until it has every participant's character id, so this
@@ -377,17 +377,17 @@ public class FlyingJattMultiplayer : GPGMultiplayer {
     public override void OnUserDisconnectedEvent(string user, string playerId)
     {
         base.OnUserDisconnectedEvent(user, playerId);
-		GameObject temp = null;
+		GameObject participantObject = null;
 
 		// A dropped remote racer is parked at negative x so it sorts behind everyone still running
 		// when standings order by x.
 		if (!networkPlayerData [playerId].isMe && networkPlayerData [playerId].participantsObject != null) {
-			temp = networkPlayerData [playerId].participantsObject;
+			participantObject = networkPlayerData [playerId].participantsObject;
 			networkPlayerData [playerId].participantsObject.transform.position = networkPlayerData [playerId].playerPosition = new Vector3 (-GetPlayersCountInRace (), 0, 0);
 
-			PlayIdleAnimation (temp);
+			PlayIdleAnimation (participantObject);
 
-			temp.SetActive (false);
+			participantObject.SetActive (false);
 
 			networkPlayerData [playerId].playerState = EPlayerGameState.DROPPED;
 			Debug.Log ("User " + user + " left the room.");
@@ -726,11 +726,11 @@ public class FlyingJattMultiplayer : GPGMultiplayer {
                 GameObject go = null;
 				if (!networkPlayerData [player.Key].isMe) {
                     go = playerList.lstPlayerObjects [index];
-					NetworkPlayer temp = go.GetComponent <NetworkPlayer>();
-					if(temp){
-						temp.NetworkID = player.Key;
+					NetworkPlayer networkPlayer = go.GetComponent <NetworkPlayer>();
+					if(networkPlayer){
+						networkPlayer.NetworkID = player.Key;
 					}
-					lstNetworkPlayers.Add(temp);
+					lstNetworkPlayers.Add(networkPlayer);
 					index++;
 				} else {
                     go = myPlayerObj = playerList.lstPlayerObjects [0];
