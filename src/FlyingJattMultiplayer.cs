@@ -223,8 +223,7 @@ public class FlyingJattMultiplayer : GPGMultiplayer {
 		prefabCount = GameManager.I.LevelHandler.GetPrefabCount (GameVars.LevelNo);
 
 		for (int i = 0; i < length; i++) {
-			int num = UnityEngine.Random.Range (0, prefabCount);
-			levels.Add(num);
+			levels.Add(UnityEngine.Random.Range (0, prefabCount));
 		}
 		return levels;
 	}
