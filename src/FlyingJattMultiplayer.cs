@@ -1039,7 +1039,7 @@ public class FlyingJattMultiplayer : GPGMultiplayer {
 			RewardWinningPlayers ();
 			if (networkPlayerData[MyNetworkID].isMe) {
 
-				if ((int)networkPlayerData[MyNetworkID].playerWinningPosition == 0) {
+				if (networkPlayerData[MyNetworkID].playerWinningPosition == EPlayerStandings.FIRST) {
 					
 					gameWonLostMessage = "You Won !";
 				} else {
@@ -1047,7 +1047,7 @@ public class FlyingJattMultiplayer : GPGMultiplayer {
 					gameWonLostMessage = "You Lost !";
 				}
 				Debug.Log ("My network id : " + MyNetworkID + " :: Staus on game finish : " + gameWonLostMessage);
-				MultiplayerGameFinishedStatus((int)networkPlayerData[MyNetworkID].playerWinningPosition == 0 ?true :false);
+				MultiplayerGameFinishedStatus(networkPlayerData[MyNetworkID].playerWinningPosition == EPlayerStandings.FIRST ?true :false);
 			}
 
 
