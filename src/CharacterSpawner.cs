@@ -47,7 +47,7 @@ public class CharacterSpawner : MonoBehaviour
 
         if(selectedCharacter)
         {
-            GameObject character = Instantiate(selectedCharacter);
+            GameObject character = Instantiate(selectedCharacter) as GameObject;
             character.transform.parent = gameObject.transform;
             // Offset 0.33 down inside the icon, then turned 90 degrees around Y to face sideways.
             character.transform.localPosition = new Vector3(0f, -0.33f, 0f);
