@@ -223,8 +223,7 @@ public class FlyingJattMultiplayer : GPGMultiplayer {
 		prefabCount = GameManager.I.LevelHandler.GetPrefabCount (GameVars.LevelNo);
 
 		for (int i = 0; i < length; i++) {
-			int num = UnityEngine.Random.Range (0, prefabCount);
-			levels.Add(num);
+			levels.Add(UnityEngine.Random.Range (0, prefabCount));
 		}
 		return levels;
 	}
@@ -298,13 +297,13 @@ public class FlyingJattMultiplayer : GPGMultiplayer {
 
         foreach (KeyValuePair<string, string> p in participants)
         {
-            NetworkPlayerData temp = new NetworkPlayerData();
+            NetworkPlayerData playerData = new NetworkPlayerData();
             // The participant list is rebuilt from scratch for each room, so stale entries from an
             // earlier room never survive.
-            temp.isMe = p.Key == MyNetworkID;
-            temp.playerName = p.Value;
-            networkPlayerData.Add(p.Key, temp);
-            Debug.Log("Player added in the Game with Name : " + temp.playerName + " :: with id : " + p.Key);
+            playerData.isMe = p.Key == MyNetworkID;
+            playerData.playerName = p.Value;
+            networkPlayerData.Add(p.Key, playerData);
+            Debug.Log("Player added in the Game with Name : " + playerData.playerName + " :: with id : " + p.Key);
         }
 
         // The host cannot build level data until it has every participant's character id, so this
@@ -377,17 +376,17 @@ public class FlyingJattMultiplayer : GPGMultiplayer {
     public override void OnUserDisconnectedEvent(string user, string playerId)
     {
         base.OnUserDisconnectedEvent(user, playerId);
-		GameObject temp = null;
+		GameObject participantObject = null;
 
 		// A dropped remote racer is parked at negative x so it sorts behind everyone still running
 		// when standings order by x.
 		if (!networkPlayerData [playerId].isMe && networkPlayerData [playerId].participantsObject != null) {
-			temp = networkPlayerData [playerId].participantsObject;
+			participantObject = networkPlayerData [playerId].participantsObject;
 			networkPlayerData [playerId].participantsObject.transform.position = networkPlayerData [playerId].playerPosition = new Vector3 (-GetPlayersCountInRace (), 0, 0);
 
-			PlayIdleAnimation (temp);
+			PlayIdleAnimation (participantObject);
 
-			temp.SetActive (false);
+			participantObject.SetActive (false);
 
 			networkPlayerData [playerId].playerState = EPlayerGameState.DROPPED;
 			Debug.Log ("User " + user + " left the room.");
@@ -726,11 +725,11 @@ public class FlyingJattMultiplayer : GPGMultiplayer {
                 GameObject go = null;
 				if (!networkPlayerData [player.Key].isMe) {
                     go = playerList.lstPlayerObjects [index];
-					NetworkPlayer temp = go.GetComponent <NetworkPlayer>();
-					if(temp){
-						temp.NetworkID = player.Key;
+					NetworkPlayer networkPlayer = go.GetComponent <NetworkPlayer>();
+					if(networkPlayer){
+						networkPlayer.NetworkID = player.Key;
 					}
-					lstNetworkPlayers.Add(temp);
+					lstNetworkPlayers.Add(networkPlayer);
 					index++;
 				} else {
                     go = myPlayerObj = playerList.lstPlayerObjects [0];
@@ -1040,7 +1039,7 @@ public class FlyingJattMultiplayer : GPGMultiplayer {
 			RewardWinningPlayers ();
 			if (networkPlayerData[MyNetworkID].isMe) {
 
-				if ((int)networkPlayerData[MyNetworkID].playerWinningPosition == 0) {
+				if (networkPlayerData[MyNetworkID].playerWinningPosition == EPlayerStandings.FIRST) {
 					
 					gameWonLostMessage = "You Won !";
 				} else {
@@ -1048,7 +1047,7 @@ public class FlyingJattMultiplayer : GPGMultiplayer {
 					gameWonLostMessage = "You Lost !";
 				}
 				Debug.Log ("My network id : " + MyNetworkID + " :: Staus on game finish : " + gameWonLostMessage);
-				MultiplayerGameFinishedStatus((int)networkPlayerData[MyNetworkID].playerWinningPosition == 0 ?true :false);
+				MultiplayerGameFinishedStatus(networkPlayerData[MyNetworkID].playerWinningPosition == EPlayerStandings.FIRST ?true :false);
 			}
 
 
