@@ -36,10 +36,10 @@ public class LevelFinish : UIScreen
         // menu via SendMessage, which needs a matching method on that object.
         base.GoBack();
 
-        GameObject geoco = GameObject.FindGameObjectWithTag("GameController");
-        if (geoco)
+        GameObject gameController = GameObject.FindGameObjectWithTag("GameController");
+        if (gameController)
         {
-            geoco.SendMessage("OnLoadMainMenuFromGame");
+            gameController.SendMessage("OnLoadMainMenuFromGame");
 
         }
         else
