@@ -239,8 +239,7 @@ public class LevelTiler : MonoBehaviour, ILevelTilerSpawnSequence
     {
         for(int seq = 0 ; seq < sequence.Length; ++ seq )
         {
-            int randPerfab = sequence[seq];
-            SpawnItem(randPerfab);
+            SpawnItem(sequence[seq]);
         }
     }
 }
