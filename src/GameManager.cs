@@ -35,11 +35,11 @@ public class GameManager : MonoBehaviour
 
     public static int AdDisplayChance;
     /// <summary>
-    /// Countdown length in seconds; gamestartintro counts i down from this value, one number per
-    /// second.
+    /// Countdown length in seconds; gamestartintro counts countdownNumber down from this value,
+    /// one number per second.
     /// </summary>
     int iCountdownStartTime = 3;
-    int i = 3;
+    int countdownNumber = 3;
     /// <summary>
     /// Returns null until some GameManager has run Awake.
     /// </summary>
@@ -657,7 +657,7 @@ public class GameManager : MonoBehaviour
     public void StartGameIntro()
     {
         AudioManager.PlaySound(ESounds.COUNTDOWNTIMER);
-        i = iCountdownStartTime;
+        countdownNumber = iCountdownStartTime;
         isGamePaused = isStartGame = false;
         StartCoroutine(gamestartintro());
     }
@@ -681,16 +681,16 @@ public class GameManager : MonoBehaviour
                 continue;
             }
 
-            if (i > 0)
+            if (countdownNumber > 0)
             {
                 if (parent != null)
                 {
-                    CreateIntroItem(parent.transform, i);
+                    CreateIntroItem(parent.transform, countdownNumber);
                 }
-                // i is decremented only after the one-second wait, so the last number shown is 1
-                // before the start.
+                // countdownNumber is decremented only after the one-second wait, so the last number
+                // shown is 1 before the start.
                 yield return new WaitForSeconds(1);
-                i--;
+                countdownNumber--;
             }
             else
             {
