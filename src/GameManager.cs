@@ -267,13 +267,12 @@ public class GameManager : MonoBehaviour
 
     public void OnPlayerDied(params object[] args)
     {
-        // The flag is true when the "TutorialPlayed" pref is 0 or missing, so the names read the
-        // opposite way round.
-        bool isTutorialPlayed = (PlayerPrefs.GetInt("TutorialPlayed") == 0) ? true : false;
+        // The flag is true when the "TutorialPlayed" pref is 0 or missing.
+        bool isTutorialPending = (PlayerPrefs.GetInt("TutorialPlayed") == 0) ? true : false;
 
 
         // This branch runs once the pref has been set to 1, which OnClickPlayMainMenu does.
-        if (!isTutorialPlayed)
+        if (!isTutorialPending)
         {
             AchievementTracker.GetInstance().TrackAchievement(AchievementTracker.EAchievementType.DIE, 1);
 
