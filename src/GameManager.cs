@@ -35,11 +35,11 @@ public class GameManager : MonoBehaviour
 
     public static int AdDisplayChance;
     /// <summary>
-    /// Countdown length in seconds; gamestartintro counts i down from this value, one number per
-    /// second.
+    /// Countdown length in seconds; gamestartintro counts countdownNumber down from this value,
+    /// one number per second.
     /// </summary>
     int iCountdownStartTime = 3;
-    int i = 3;
+    int countdownNumber = 3;
     /// <summary>
     /// Returns null until some GameManager has run Awake.
     /// </summary>
@@ -267,13 +267,12 @@ public class GameManager : MonoBehaviour
 
     public void OnPlayerDied(params object[] args)
     {
-        // The flag is true when the "TutorialPlayed" pref is 0 or missing, so the names read the
-        // opposite way round.
-        bool isTutorialPlayed = (PlayerPrefs.GetInt("TutorialPlayed") == 0) ? true : false;
+        // The flag is true when the "TutorialPlayed" pref is 0 or missing.
+        bool isTutorialPending = (PlayerPrefs.GetInt("TutorialPlayed") == 0) ? true : false;
 
 
         // This branch runs once the pref has been set to 1, which OnClickPlayMainMenu does.
-        if (!isTutorialPlayed)
+        if (!isTutorialPending)
         {
             AchievementTracker.GetInstance().TrackAchievement(AchievementTracker.EAchievementType.DIE, 1);
 
@@ -657,7 +656,7 @@ public class GameManager : MonoBehaviour
     public void StartGameIntro()
     {
         AudioManager.PlaySound(ESounds.COUNTDOWNTIMER);
-        i = iCountdownStartTime;
+        countdownNumber = iCountdownStartTime;
         isGamePaused = isStartGame = false;
         StartCoroutine(gamestartintro());
     }
@@ -681,16 +680,16 @@ public class GameManager : MonoBehaviour
                 continue;
             }
 
-            if (i > 0)
+            if (countdownNumber > 0)
             {
                 if (parent != null)
                 {
-                    CreateIntroItem(parent.transform, i);
+                    CreateIntroItem(parent.transform, countdownNumber);
                 }
-                // i is decremented only after the one-second wait, so the last number shown is 1
-                // before the start.
+                // countdownNumber is decremented only after the one-second wait, so the last number
+                // shown is 1 before the start.
                 yield return new WaitForSeconds(1);
-                i--;
+                countdownNumber--;
             }
             else
             {
